@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections;
-using UnityEngine.SceneManagement;
 using DG.Tweening;
 using System.Collections.Generic;
 using UnityEngine.UI;
@@ -333,6 +332,11 @@ public class DiceManager : MonoBehaviour
 		OnAnimationEnd ();
 	}
 
+
+	public void OnAnimationStart()
+	{
+		Vars.Instance.reclickEnable = false;
+	}
 
 	public void OnAnimationEnd()
 	{

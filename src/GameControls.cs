@@ -1,7 +1,5 @@
 using DG.Tweening;
-using Shared;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 /// <summary>

@@ -22,9 +22,7 @@ using DG.Tweening;
 using SimpleJSON;
 
 using ChartboostSDK;
-using Holoville.HOTween;
 using Facebook.Unity;
-using Stores;
 
 public class GameManager : MonoBehaviour {
 

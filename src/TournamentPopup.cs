@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Sfs2X.Requests;
 using Lang;
-using Sfs2X.Requests.Buddylist;
 using UnityEngine.EventSystems;
 using DG.Tweening;
 

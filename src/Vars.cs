@@ -8,7 +8,6 @@ using Sfs2X.Entities.Data;
 using Sfs2X.Requests;
 using Sfs2X.Core;
 using DG.Tweening;
-using UnityEngine.SceneManagement;
 using System.Collections;
 using Sfs2X;
 using SimpleJSON;
@@ -18,7 +17,6 @@ using UnityEngine.Purchasing;
 using Sfs2X.Util;
 
 using System.Security.Cryptography.X509Certificates;
-using UnityEngine.Networking;
 using UnityEngine.Events;
 
 

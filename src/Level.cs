@@ -1,0 +1,6 @@
+public class Level
+{
+	public int level;
+	public int levelStartXP;
+	public int levelEndXP;
+}

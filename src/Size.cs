@@ -1,0 +1,5 @@
+public class Size
+{
+	public float width;
+	public float height;
+}

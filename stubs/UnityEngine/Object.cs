@@ -1,0 +1,181 @@
+// Stand-in for Unity's Object, GameObject, Component, Behaviour and MonoBehaviour (engine not available here).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+namespace UnityEngine
+{
+	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+
+	public class Object
+	{
+		internal bool destroyed;
+		string n;
+		public virtual string name { get => n; set => n = value; }
+		static bool Alive(Object o) => o is not null && !o.destroyed;
+		public static bool operator ==(Object a, Object b) => Alive(a) || Alive(b) ? ReferenceEquals(a, b) : true;
+		public static bool operator !=(Object a, Object b) => !(a == b);
+		public static implicit operator bool(Object o) => Alive(o);
+		public override bool Equals(object o) => o is Object x ? this == x : o is null && !Alive(this);
+		public override int GetHashCode() => base.GetHashCode();
+		public override string ToString() => $"{name} ({GetType().FullName})";
+		public static void Destroy(Object o, float t = 0)
+		{
+			if (!Alive(o)) return;
+			if (t > 0) Engine.Later(t, () => Destroy(o));
+			else if (!Engine.doomed.Contains(o)) Engine.doomed.Add(o);
+		}
+		public static void DestroyImmediate(Object o, bool allowAssets = false) => Engine.Kill(o);
+		public static T Instantiate<T>(T o) where T : Object => (T)Prefabs.Clone(o, null, false);
+		public static T Instantiate<T>(T o, Transform parent, bool worldPositionStays = false) where T : Object => (T)Prefabs.Clone(o, parent, worldPositionStays);
+		public static T Instantiate<T>(T o, Vector3 pos, Quaternion rot, Transform parent = null) where T : Object
+		{
+			var c = Prefabs.Clone(o, parent, false);
+			var t = c is GameObject g ? g.transform : ((Component)c).transform;
+			t.position = pos; t.rotation = rot;
+			return (T)c;
+		}
+		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
+		public static Object FindObjectOfType(Type t) => Engine.All().Where(g => g.activeInHierarchy).SelectMany(g => g.comps).FirstOrDefault(t.IsInstanceOfType);
+	}
+
+
+	public sealed class GameObject : Object
+	{
+		internal List<Component> comps = new List<Component>();
+		internal bool self = true, asset;
+		public string tag = "Untagged";
+		public int layer;
+		public GameObject() : this("New Game Object") { }
+		public GameObject(string name) : this(name, false) { }
+		public GameObject(string name, params Type[] types) : this(name, false) { foreach (var t in types) AddComponent(t); }
+		internal GameObject(string name, bool asset)
+		{
+			this.name = name; this.asset = asset;
+			Attach(new RectTransform());
+			if (!asset) Engine.roots.Add(this);
+		}
+		internal void Attach(Component c) { c.go = this; comps.Add(c); }
+		public Transform transform => (Transform)comps[0];
+		public GameObject gameObject => this;
+		public bool activeSelf => self;
+		public bool activeInHierarchy => self && !destroyed && (transform.p is null ? !asset : transform.p.go.activeInHierarchy);
+		public void SetActive(bool v) { if (self == v) return; self = v; Engine.Refresh(this); }
+		public bool CompareTag(string t) => tag == t;
+		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+		public Component AddComponent(Type t)
+		{
+			foreach (RequireComponent r in t.GetCustomAttributes(typeof(RequireComponent), true))
+				foreach (var rt in r.types) if (GetComponent(rt) == null) AddComponent(rt);
+			var c = (Component)Activator.CreateInstance(t, true);
+			Attach(c);
+			if (c is Behaviour b) Engine.Refresh(b);
+			return c;
+		}
+		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
+		public Component GetComponent(Type t) => comps.FirstOrDefault(c => !c.destroyed && t.IsInstanceOfType(c));
+		public Component GetComponent(string type) => comps.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type);
+		public T[] GetComponents<T>() => comps.Where(c => !c.destroyed).OfType<T>().ToArray();
+		public Component[] GetComponents(Type t) => comps.Where(c => !c.destroyed && t.IsInstanceOfType(c)).ToArray();
+		internal IEnumerable<GameObject> Tree(bool inactive)
+		{
+			if (!inactive && !activeInHierarchy) yield break;
+			yield return this;
+			foreach (var k in transform.kids.ToArray()) foreach (var g in k.go.Tree(inactive)) yield return g;
+		}
+		public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Tree(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray();
+		public Component GetComponentInChildren(Type t, bool includeInactive = false) => Tree(includeInactive).Select(g => g.GetComponent(t)).FirstOrDefault(c => c != null);
+		public T GetComponentInParent<T>(bool includeInactive = false)
+		{
+			for (var t = transform; t != null; t = t.p)
+				if (includeInactive || t.go.activeInHierarchy) { var c = t.go.GetComponent<T>(); if (c != null) return c; }
+			return default;
+		}
+		public void SendMessage(string m, object arg = null, SendMessageOptions o = SendMessageOptions.RequireReceiver)
+		{
+			if (!activeInHierarchy) return;
+			bool any = false;
+			foreach (var c in comps.OfType<MonoBehaviour>().ToArray())
+				if (!c.destroyed && Engine.Method(c.GetType(), m) != null) { any = true; Engine.Call(c, m, arg); }
+			if (!any && o == SendMessageOptions.RequireReceiver) Debug.LogError($"SendMessage {m} has no receiver!");
+		}
+		public void SendMessage(string m, SendMessageOptions o) => SendMessage(m, null, o);
+		public static GameObject Find(string name) => Engine.Find(name);
+	}
+
+	public class Component : Object
+	{
+		internal GameObject go;
+		public GameObject gameObject => go;
+		public Transform transform => go?.transform;
+		public override string name { get => go?.name; set => go.name = value; }
+		public string tag { get => go.tag; set => go.tag = value; }
+		public bool CompareTag(string t) => go.tag == t;
+		public T GetComponent<T>() => go.GetComponent<T>();
+		public Component GetComponent(Type t) => go.GetComponent(t);
+		public Component GetComponent(string t) => go.GetComponent(t);
+		public T[] GetComponents<T>() => go.GetComponents<T>();
+		public Component[] GetComponents(Type t) => go.GetComponents(t);
+		public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
+		public Component GetComponentInChildren(Type t, bool includeInactive = false) => go.GetComponentInChildren(t, includeInactive);
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
+		public T GetComponentInParent<T>(bool includeInactive = false) => go.GetComponentInParent<T>(includeInactive);
+		public void SendMessage(string m, object arg = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) => go.SendMessage(m, arg, o);
+		public void SendMessage(string m, SendMessageOptions o) => go.SendMessage(m, null, o);
+	}
+
+	public class Behaviour : Component
+	{
+		[SerializeField] internal bool en = true;
+		internal bool awoken, on, started;
+		public bool enabled { get => en; set { if (en == value) return; en = value; Engine.Refresh(this); } }
+		public bool isActiveAndEnabled => on;
+	}
+
+	public class YieldInstruction { }
+	public interface IYieldWait { bool KeepWaiting { get; } }
+	public abstract class CustomYieldInstruction : IEnumerator, IYieldWait
+	{
+		public abstract bool keepWaiting { get; }
+		public bool KeepWaiting => keepWaiting;
+		public object Current => null;
+		public bool MoveNext() => keepWaiting;
+		public void Reset() { }
+	}
+	public sealed class WaitForSeconds : YieldInstruction { internal float s; public WaitForSeconds(float seconds) { s = seconds; } }
+	public sealed class WaitForEndOfFrame : YieldInstruction { }
+
+	public sealed class Coroutine : YieldInstruction
+	{
+		internal MonoBehaviour owner;
+		internal IEnumerator e;
+		internal string method;
+		internal object wait;
+		internal float until;
+		internal int frame;
+		internal bool done;
+	}
+
+	public class MonoBehaviour : Behaviour
+	{
+		public static void print(object m) => Debug.Log(m);
+		public void Invoke(string m, float t) => Engine.invokes.Add(new Engine.Inv { b = this, m = m, due = Time.time + t, rate = -1 });
+		public void InvokeRepeating(string m, float t, float rate) => Engine.invokes.Add(new Engine.Inv { b = this, m = m, due = Time.time + t, rate = rate });
+		public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.b == (object)this);
+		public void CancelInvoke(string m) => Engine.invokes.RemoveAll(i => i.b == (object)this && i.m == m);
+		public bool IsInvoking() => Engine.invokes.Any(i => i.b == (object)this);
+		public bool IsInvoking(string m) => Engine.invokes.Any(i => i.b == (object)this && i.m == m);
+		public Coroutine StartCoroutine(IEnumerator e) => Engine.StartCo(this, e, null);
+		public Coroutine StartCoroutine(string m, object arg = null)
+		{
+			var mi = Engine.Method(GetType(), m);
+			if (mi == null) { Debug.LogError($"Coroutine '{m}' couldn't be started!"); return null; }
+			return Engine.StartCo(this, (IEnumerator)mi.Invoke(this, mi.GetParameters().Length == 0 ? null : new[] { arg }), m);
+		}
+		public void StopCoroutine(IEnumerator e) => Engine.coroutines.ForEach(c => { if (c.owner == (object)this && c.e == e) c.done = true; });
+		public void StopCoroutine(Coroutine c) { if (c != null && c.owner == (object)this) c.done = true; }
+		public void StopCoroutine(string m) => Engine.coroutines.ForEach(c => { if (c.owner == (object)this && c.method == m) c.done = true; });
+		public void StopAllCoroutines() => Engine.coroutines.ForEach(c => { if (c.owner == (object)this) c.done = true; });
+	}
+}
