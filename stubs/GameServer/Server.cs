@@ -74,10 +74,11 @@ namespace GameServer
 			web = null;
 		}
 
+		// During an operator command the lines go to its result only (the host prints that), else to Printed.
 		void Print(string s)
 		{
-			cmdOut?.AppendLine(s);
-			Printed?.Invoke(s);
+			if (cmdOut != null) cmdOut.AppendLine(s);
+			else Printed?.Invoke(s);
 		}
 
 		void Serve()

@@ -26,12 +26,12 @@ namespace UnityEngine {
 		public static bool Click(string name) {
 			var go = Find(name);
 			if (go == null) return false;
-			var b = go.GetComponent<Button>();
-			if (b != null && !(b.IsActive() && b.IsInteractable())) return false;
+			var c = Up<IPointerClickHandler>(go);
+			var b = c.OfType<Button>().FirstOrDefault();
+			if (b != null && !b.IsInteractable()) return false;
 			var e = new PointerEventData { position = go.transform.position, pressPosition = go.transform.position, pointerPress = go };
 			foreach (var h in Up<IPointerDownHandler>(go)) Do(() => h.OnPointerDown(e));
 			foreach (var h in Up<IPointerUpHandler>(go)) Do(() => h.OnPointerUp(e));
-			var c = Up<IPointerClickHandler>(go);
 			foreach (var h in c) Do(() => h.OnPointerClick(e));
 			return c.Count > 0;
 		}

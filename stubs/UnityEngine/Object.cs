@@ -60,6 +60,8 @@ namespace UnityEngine
 		public GameObject gameObject => this;
 		public bool activeSelf => self;
 		public bool activeInHierarchy => self && !destroyed && (transform.p is null ? !asset : transform.p.go.activeInHierarchy);
+		// As Unity's component queries see a prefab asset: active by its own flags, though it is in no scene.
+		bool activeInTree => asset ? self && !destroyed && (transform.p is null || transform.p.go.activeInTree) : activeInHierarchy;
 		public void SetActive(bool v) { if (self == v) return; self = v; Engine.Refresh(this); }
 		public bool CompareTag(string t) => tag == t;
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
@@ -79,7 +81,7 @@ namespace UnityEngine
 		public Component[] GetComponents(Type t) => comps.Where(c => !c.destroyed && t.IsInstanceOfType(c)).ToArray();
 		internal IEnumerable<GameObject> Tree(bool inactive)
 		{
-			if (!inactive && !activeInHierarchy) yield break;
+			if (!inactive && !activeInTree) yield break;
 			yield return this;
 			foreach (var k in transform.kids.ToArray()) foreach (var g in k.go.Tree(inactive)) yield return g;
 		}
@@ -89,7 +91,7 @@ namespace UnityEngine
 		public T GetComponentInParent<T>(bool includeInactive = false)
 		{
 			for (var t = transform; t != null; t = t.p)
-				if (includeInactive || t.go.activeInHierarchy) { var c = t.go.GetComponent<T>(); if (c != null) return c; }
+				if (includeInactive || t.go.activeInTree) { var c = t.go.GetComponent<T>(); if (c != null) return c; }
 			return default;
 		}
 		public void SendMessage(string m, object arg = null, SendMessageOptions o = SendMessageOptions.RequireReceiver)
