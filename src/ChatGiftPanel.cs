@@ -113,7 +113,7 @@ public class ChatGiftPanel : MonoBehaviour
             GameObject go = Utils.addGameObject("PharsesCell", pharsesScroller.content.gameObject);
             go.name = localized.name;
             Button btn = go.GetComponent<Button>();
-            Text txt = go.GetComponentInChildren<Text>();
+            Text txt = go.GetComponentInChildren<Text>(true);
 
             Utils.CopyComponent<LocalizedTextSwitcher>(localized, txt.gameObject);
 

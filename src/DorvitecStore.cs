@@ -84,6 +84,7 @@ public class DorvitecStore : MonoBehaviour
         {
             if (item.excludeFromStore) continue;
             GameObject viewObj = Utils.addGameObject("StoreItem", scroller.content.gameObject);
+            viewObj.name = item.name;
             DorvitecStoreItemViewer viewer = viewObj.GetComponent<DorvitecStoreItemViewer>();
             viewer.transform.localScale = Vector3.one;
             viewer.gameObject.SetActive(true);

@@ -76,6 +76,8 @@ public class MainScreenManager : MonoBehaviour
 	SideMenuButton menu(string icon, string title, UnityAction a)
 	{
 		SideMenuButton b = sideMenu.addButton(icon, T(title), a);
+		b.name = icon;
+		b.name = icon;
 		menuTexts.Add(new KeyValuePair<Text, string>(b.label, title));
 		return b;
 	}

@@ -63,7 +63,7 @@ namespace Facebook.Unity
 		public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
 		{
 			Debug.Log("FB.Init");
-			Engine.Later(() => { IsInitialized = true; onInitComplete?.Invoke(); });
+			Engine.Later(0.1f, () => { IsInitialized = true; onInitComplete?.Invoke(); }); // the SDK loads for a while, past the first Start
 		}
 		public static void ActivateApp() { Debug.Log("FB.ActivateApp"); }
 

@@ -174,7 +174,7 @@ namespace GameServer
 			{
 				cmdOut = new StringBuilder();
 				try { Operator(line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries)); }
-				catch (Exception e) { Print("server: " + e.Message); }
+				catch (Exception e) { Print("server: error: " + e.Message); }
 				string s = cmdOut.ToString();
 				cmdOut = null;
 				return s;

@@ -11,7 +11,6 @@ namespace GameServer
 {
 	public partial class Server
 	{
-		string turn;
 		bool over;
 
 		// A game room against "Robot" (country RB), bet 100; replaces the one before.
@@ -40,8 +39,6 @@ namespace GameServer
 			var u = new SFSUser(nextId++, "Robot");
 			u.SetVariable(new SFSUserVariable("name", "Robot"));
 			u.SetVariable(new SFSUserVariable("country", "RB"));
-			u.SetVariable(new SFSUserVariable("r", 1500));
-			u.SetVariable(new SFSUserVariable("xp", 0));
 			return u;
 		}
 
@@ -61,8 +58,7 @@ namespace GameServer
 		{
 			if (game == null) return;
 			Print("server: move " + from + " " + to);
-			used++;
-			if (used >= (d1 == d2 ? 4 : 2)) { turn = robot.Name; RoomVars(game, "t", turn); }
+			if (++used == (d1 == d2 ? 4 : 2)) RoomVars(game, "t", robot.Name);
 		}
 
 		void Need(bool b, string what)
@@ -74,8 +70,8 @@ namespace GameServer
 		{
 			string c = a.Length > 0 ? a[0] : "";
 			int N(int i) => int.Parse(a[i]);
-			if (c != "version" && !"join roll move say gift end notify users coins tournament drop advert".Split(' ').Contains(c)) c = "";
-			else Need(c == "version" || cl != null && me != null, "no user logged in");
+			if (c != "version" && c != "day" && !"join roll move say gift end notify users coins tournament drop advert".Split(' ').Contains(c)) c = "";
+			else Need(c == "version" || c == "day" || cl != null && me != null, "no user logged in");
 			switch (c)
 			{
 				case "join":
@@ -84,8 +80,7 @@ namespace GameServer
 				case "roll":
 					Need(game != null, "no game");
 					d1 = N(1); d2 = N(2); used = 0;
-					turn = a.Length > 3 && a[3] == "opp" ? robot.Name : me.name;
-					RoomVars(game, "d", "" + d1 + d2, "t", turn);
+					RoomVars(game, "d", "" + d1 + d2, "t", a.Length > 3 && a[3] == "opp" ? robot.Name : mine.Name);
 					break;
 				case "move":
 					Need(game != null, "no game");
@@ -129,7 +124,7 @@ namespace GameServer
 					Changed("puan");
 					break;
 				case "tournament":
-					Tournament(a[1]);
+					Tournament(a[1], string.Join(" ", a.Skip(2)));
 					break;
 				case "drop":
 					cl.Drop();
@@ -137,25 +132,31 @@ namespace GameServer
 					game = null;
 					break;
 				case "advert":
-					Ext("advert", O("url", a[1], "title", "Advert"));
+					Ext("advert", O("url", a[1], "title", "Advert", "link", a.Length > 2 ? a[2] : a[1]));
+					break;
+				case "day": // a day passes: each user's next login is the next day's first
+					foreach (var u in users) u.lastLogin = u.lastLogin.AddDays(-1);
+					Print("server: a day passed");
 					break;
 				case "version":
 					version = a[1];
 					Print("server: version " + version);
 					break;
 				default:
-					Print("server: commands: join, roll D1 D2 [me|opp], move FROM TO, say TEXT, gift PID, end win|lose, notify milestone|reward|leaderboard A B, users, coins N, tournament join|lastmatch|winner, drop, advert URL, version V");
+					Print("server: commands: join, roll D1 D2 [me|opp], move FROM TO, say TEXT, gift PID, end win|lose, notify milestone|reward|leaderboard A B, users, coins N, tournament join|lastmatch|winner, drop, advert URL [LINK], version V, day");
 					break;
 			}
 		}
 
-		void Tournament(string what)
+		// "winner PRIZE TEXT" adds an extra prize (od) that needs the winner's address (na 1).
+		void Tournament(string what, string prize)
 		{
 			if (tour == null || what == "join")
-				tour = Join("t_" + nextId, "tournaments", null, "ts", 0, "p", mine.Name, "pr", 10000.0, "od", "", "na", 0);
+				tour = Join("t_" + nextId, "tournaments", null, "ts", 0, "p", mine.Name, "pr", 10000.0, "na", 0);
 			if (what == "lastmatch") RoomVars(tour, "ts", 1);
 			if (what == "winner")
 			{
+				if (prize != "") RoomVars(tour, "od", prize, "na", 1);
 				RoomVars(tour, "ts", 2, "w", mine.Name);
 				me.puan += 10000;
 				Changed("puan");

@@ -88,9 +88,11 @@ namespace UnityEngine
 	public static class Caching
 	{
 		static string Dir { get { return Path.Combine(Application.persistentDataPath, "cache", "bundles"); } }
+		// Keyed by the URL's path, as the host part is rewritten to UNITY_WWW_BASE anyway.
 		internal static string PathOf(string url, int version)
 		{
-			var h = Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(url)));
+			Uri u;
+			var h = Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(Uri.TryCreate(url, UriKind.Absolute, out u) ? u.AbsolutePath : url)));
 			return Path.Combine(Dir, h + "_" + version);
 		}
 		public static bool IsVersionCached(string url, int version) { return File.Exists(PathOf(url, version)); }
