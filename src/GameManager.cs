@@ -1014,6 +1014,7 @@ public class GameManager : MonoBehaviour {
 			sfs.Disconnect ();
 		}
 		Vars.Instance.guestLogin = false;
+		Vars.Instance.guestClicked = false;
 		PopupManager.popup_loading ("Connecting with facebook|Facebook ile giriş yapılıyor", false, MainScreenManager.Instance.gameObject);
 		Invoke ("loginClicked", 1f);
 	}

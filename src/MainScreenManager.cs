@@ -30,6 +30,7 @@ public class MainScreenManager : MonoBehaviour
 	public CollectNowButton btn_collectNow;
 	public SideMenu sideMenu;
 	public bool isTournamentShown;
+	bool updateAsked;
 
 	UnityAction blackListener;
 	Popup_Wheel wheel;
@@ -77,7 +78,6 @@ public class MainScreenManager : MonoBehaviour
 	{
 		SideMenuButton b = sideMenu.addButton(icon, T(title), a);
 		b.name = icon;
-		b.name = icon;
 		menuTexts.Add(new KeyValuePair<Text, string>(b.label, title));
 		return b;
 	}
@@ -100,8 +100,8 @@ public class MainScreenManager : MonoBehaviour
 		if (relogin)
 			return;
 		Version now, latest;
-		if (Version.TryParse(Utils.getVersion(), out now) && Version.TryParse("" + v.settings.version, out latest) && latest > now) {
-			v.newVersionAvailable = true;
+		if (!updateAsked && Version.TryParse(Utils.getVersion(), out now) && Version.TryParse("" + v.settings.version, out latest) && latest > now) {
+			v.newVersionAvailable = updateAsked = true;
 			string msg = string.Format(T("Version {0} is available. Please update.|{0} sürümü çıktı. Lütfen güncelleyin."), latest);
 			if (latest.Major > now.Major) {
 				Popup_Update u = PopupManager.popup_update(gameObject);

@@ -102,6 +102,9 @@ public static class PopupManager
 			if (listener != null)
 				listener();
 		});
+		// Named after its English label (btn_ok, btn_yes, btn_no), so each button can be told apart.
+		Transform area = p.buttonArea.transform;
+		area.GetChild(area.childCount - 1).name = "btn_" + text.Split('|')[0].ToLower().Replace(' ', '_');
 	}
 
 	public static Popup_NewBlack popup_message(string msg, GameObject parent)

@@ -226,6 +226,7 @@ public class PulManager : MonoBehaviour
 		for (int i = 0; i < l.Count; i++) {
 			Pul p = l[i];
 			p.order = i;
+			p.name = (p.color == Constants.PUL_BLACK ? "b" : "w") + no + "_" + i;	// b6_0: the host's click/drag names
 			if (isDragging && p == dragPul)
 				continue;
 			Vector3 v = positionOf(p, i, l.Count);

@@ -235,6 +235,8 @@ public class SmartFoxEvents
 		case "Api":
 			PopupManager.closeLoading();
 			log("payment answered ok=" + ok);
+			if (!ok)
+				PopupManager.popup_message(MainScreenManager.T("The payment was not completed.|Ödeme tamamlanmadı."), screen);
 			break;
 		default:
 			log("extension " + cmd);

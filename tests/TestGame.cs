@@ -18,6 +18,7 @@ public sealed class TestGame : IDisposable
 	{
 		Engine.Reset();
 		ClearStatics();
+		Facebook.Unity.FB.LogOut();
 		Directory.CreateDirectory(Data);
 		Environment.SetEnvironmentVariable("UNITY_DATA", Data);
 		Engine.Logged += Log.Add;
@@ -57,7 +58,8 @@ public sealed class TestGame : IDisposable
 
 	public bool GuestLogin()
 	{
-		return Until(() => Engine.Find("btn_guest") != null, 20) && Engine.Click("btn_guest") && LoggedIn();
+		// The login popup is in the scene from the first frame; it is usable once the settings are in and it is shown.
+		return Until(() => Log.Contains("GoogleAnalyticsV4: LogScreen Login") && Engine.Find("btn_guest") != null, 20) && Engine.Click("btn_guest") && LoggedIn();
 	}
 
 	static void ClearStatics()
@@ -76,6 +78,14 @@ public sealed class TestGame : IDisposable
 					map.Clear();
 			}
 		}
+	}
+
+	/// <summary>Starts the game again on the same data folder and server, as the next launch on the phone.</summary>
+	public void Restart()
+	{
+		Engine.Reset();
+		ClearStatics();
+		Engine.Load("Game");
 	}
 
 	public void Dispose()

@@ -97,7 +97,7 @@ namespace GameServer
 				case "end":
 					Need(game != null, "no game");
 					bool win = a[1] == "win";
-					int xp = win ? 50 : 10, dr = win ? 12 : -12, won = (win ? 1 : -1) * game.GetVariable("b").GetIntValue();
+					int xp = win ? 2 : 1, dr = win ? 12 : -12, won = (win ? 1 : -1) * game.GetVariable("b").GetIntValue();
 					me.xp += xp; me.r += dr; me.puan += won;
 					if (win) me.wins++; else me.loses++;
 					Ext("end", O("w", win ? mine.Name : robot.Name, "xp", xp, "r", me.r, "or", me.r - dr, "puan", won), game);

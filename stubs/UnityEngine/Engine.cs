@@ -28,7 +28,8 @@ namespace UnityEngine
 		public static bool Paced, QuitRequested;
 		public static int WwwInFlight;
 		public static float ScrollDelta;
-		public static Vector3 MousePosition;
+		public static Vector3 MousePosition = Centre;	// the pointer rests mid-screen
+		static Vector3 Centre => new Vector3(Screen.width / 2, Screen.height / 2, 0);
 		public static List<Touch> Touches = new List<Touch>();
 		public static event Action FrameUpdate, FrameEnd;
 		public static event Action<int> BeforeFrame;
@@ -39,7 +40,7 @@ namespace UnityEngine
 			foreach (var g in roots.ToArray()) Kill(g);
 			roots.Clear(); doomed.Clear(); invokes.Clear(); coroutines.Clear(); keys.Clear(); Touches.Clear();
 			lock (later) later.Clear();
-			Input.now.Clear(); Input.prev.Clear(); Input.scroll = ScrollDelta = 0; MousePosition = Vector3.zero;
+			Input.now.Clear(); Input.prev.Clear(); Input.scroll = ScrollDelta = 0; MousePosition = Centre;
 			time = utime = fixedAcc = 0; frame = 0; Time.timeScale = 1; Time.fixedDeltaTime = 0.02f;
 			Application.logCallbacks.Clear(); Prefabs.templates.Clear(); Prefabs.assets.Clear();
 			QuitRequested = false; WwwInFlight = 0;
