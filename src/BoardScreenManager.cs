@@ -219,6 +219,7 @@ public class BoardScreenManager : MonoBehaviour
 		DiceManager.Instance.removeDices();
 		gameObject.SetActive(false);
 		MainScreenManager.Instance.gameObject.SetActive(true);
+		MainScreenManager.Instance.myVarsUpdated();
 	}
 
 	void infoClicked()

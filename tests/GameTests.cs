@@ -19,6 +19,7 @@ public class GameTests
 		Assert.True(g.GuestLogin());
 		g.Server.Command("join");
 		Assert.True(g.Until(() => B.isActiveAndEnabled && PulManager.Instance.puls.Count == 30));
+		Engine.Run(0.5f);
 		return g;
 	}
 
@@ -61,9 +62,10 @@ public class GameTests
 			// A VIP may type text.
 			V.vipExpireDate = DateTime.Now.AddDays(9).ToString("dd.MM.yyyy");
 			Click(g, "btn_chat");
+			Click(g, "ChatGiftPanel/btn_chat");
 			Assert.Null(F("chat/lockIcon"));
 			Assert.True(Engine.Type("inp_message", "hi all"));
-			Click(g, "chat/btn_send");
+			Assert.True(Engine.Click("chat/btn_send"));
 			Assert.True(g.Until(() => g.TextOf("baloonMe/txt") == "hi all"));
 		}
 	}
@@ -159,7 +161,7 @@ public class GameTests
 			Assert.Equal("4", g.TextOf("leaderboard/txt_change"));
 			Assert.NotNull(F("leaderboard/arrowUp"));
 			Assert.True(Y("milestone") > Y("reward") && Y("reward") > Y("leaderboard"));
-			Engine.Run(3.8f);
+			Engine.Run(4);
 			Assert.True(F("milestone") == null && F("reward") != null);
 			Engine.Run(1.2f);
 			Assert.True(F("reward") == null && F("leaderboard") == null);
@@ -177,7 +179,7 @@ public class GameTests
 
 			Engine.Load("Popups/Popup_LevelUp", B.transform);
 			Engine.Step(2);
-			var v = F("Popup_LevelUp(Clone)/p/title").GetComponent<Text>().vertices;
+			var v = F("Popup_LevelUp/p/title").GetComponent<Text>().vertices;
 			Assert.Equal(4, v.Count);
 			Assert.Equal(new Color32(255, 153, 0, 255), (Color32)v[0].color);
 			Assert.Equal(new Color32(255, 230, 128, 255), (Color32)v[1].color);

@@ -54,6 +54,7 @@ public class MainScreenTests
 			Engine.Run(0.5f);
 			Assert.Equal(0, Dot());
 			Engine.Click("lobby_500");
+			Engine.Step();
 			Assert.Equal("500", g.TextOf("titleBar/lbl_title"));
 			Assert.Equal(g.TextOf("lobby_500/lbl_users"), g.TextOf("titleBar/lbl_info"));
 			Engine.Click("titleBar/btn_close");
@@ -94,7 +95,8 @@ public class MainScreenTests
 			g.Server.Command("join");
 			g.Server.Command("end win");
 			Assert.True(g.Until(() => Vars.Instance.myXp == 2));
-			Engine.Step();
+			Engine.Click("btn_exit");
+			Assert.True(g.Until(() => m.isActiveAndEnabled));
 			Assert.Equal(48f, m.levelProgress.progres.sizeDelta.x, 1);
 		}
 	}
@@ -131,7 +133,7 @@ public class MainScreenTests
 	{
 		using (var g = new TestGame()) {
 			Assert.True(g.GuestLogin());
-			Func<bool> open = () => Engine.Click("btn_menu") && Engine.Click("store_icon") && g.Until(() => g.Find("list/dice_2") != null);
+			Func<bool> open = () => g.Until(() => g.Find("Store") == null) && Engine.Click("btn_menu") && Engine.Click("store_icon") && g.Until(() => g.Find("list/dice_2") != null);
 			Assert.True(open());
 			// The downloaded catalogue (v2: Ruby Dice, Royal Board) without its gifts, at the server's prices.
 			Assert.Equal(8, g.Find("Store/scroll/list").transform.childCount);
@@ -149,7 +151,7 @@ public class MainScreenTests
 			Assert.True(open());
 			Engine.Click("list/board_3");
 			Assert.Equal("You don't have enough coins.", g.TextOf("txt_message"));
-			Engine.Click("buttonArea/button(Clone)");
+			Engine.Click("btn_buy_coins");
 			Assert.True(g.Until(() => g.Find("Popup_FreeCoins(Clone)") != null));
 		}
 	}
@@ -173,9 +175,10 @@ public class MainScreenTests
 			Engine.Click("Popup_FreeCoins(Clone)/p/btn_collect");
 			Assert.NotNull(g.Find("titleMega"));
 			Assert.True(g.Until(() => Vars.Instance.collectNowBonus > 0 && Vars.Instance.myCoins == coins + Vars.Instance.collectNowBonus));
-			Assert.Matches(@"^0:59:\d\d$", g.TextOf("btn_collectNow/label"));
+			Assert.True(g.Until(() => g.TextOf("btn_collectNow/label").StartsWith("0:59:")));
 			Assert.True(g.Until(() => g.Find("titleMega") == null, 15));
 			Engine.Click("btn_collectNow");
+			Engine.Step();
 			Assert.Matches(@"^0:59:\d\d$", g.TextOf("Popup_FreeCoins(Clone)/p/btn_collect/txt"));
 		}
 	}

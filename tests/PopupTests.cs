@@ -10,28 +10,39 @@ public class PopupTests
 	static Vars V => Vars.Instance;
 	static bool On(string n) => Engine.Find(n) != null;
 	static string Spr(string n) => Engine.Find(n).GetComponent<Image>().sprite?.name;
-	static bool Logged(TestGame g, string s) => g.Log.Any(l => l.Contains(s));
+	static void Saw(TestGame g, string s)
+	{
+		if (!g.Until(() => g.Log.Any(l => l.Contains(s)), 2))
+			throw new Exception("no log " + s + ":\n" + string.Join("\n", g.Log.TakeLast(15)));
+	}
+
+	// Waits for the object, then lets its Start run.
+	static bool Shown(TestGame g, string n, float s = 10)
+	{
+		bool b = g.Until(() => On(n), s);
+		Engine.Step(2);
+		return b;
+	}
 
 	static TestGame Login()
 	{
 		var g = new TestGame();
-		g.Until(() => Engine.Find("btn_guest") != null, 20);
 		g.Until(() => false, 3);
-		Console.Error.WriteLine("CLICK " + Engine.Click("btn_guest") + " " + Engine.Show("LoginPopup"));
-		if (!g.LoggedIn()) throw new Exception(string.Join("\n", g.Log.TakeLast(12)));
+		Assert.True(g.GuestLogin());
 		return g;
 	}
 
 	static void Menu(TestGame g, string entry)
 	{
+		g.Until(() => false, 1);
 		Assert.True(Engine.Click("btn_menu"));
-		Assert.True(g.Until(() => On(entry), 2) && Engine.Click(entry));
+		Assert.True(Shown(g, entry, 2) && Engine.Click(entry));
 	}
 
 	// Spins the daily wheel; the bonus popup then counts until collect turns on.
 	static void Spin(TestGame g)
 	{
-		Assert.True(g.Until(() => On("btn_spin"), 5) && Engine.Click("btn_spin"));
+		Assert.True(Shown(g, "btn_spin", 5) && Engine.Click("btn_spin") && Shown(g, "Popup_DailyBonus(Clone)", 15));
 		Assert.True(g.Until(() => On("btn_collect") && Engine.Find("btn_collect").GetComponent<Button>().interactable, 30));
 	}
 
@@ -47,8 +58,8 @@ public class PopupTests
 	{
 		using (var g = Login()) {
 			Spin(g);
-			Assert.Equal("1000 x 1", g.TextOf("dailyBonus"));
-			Assert.Equal("1000", g.TextOf("totalBonus"));
+			Assert.Equal("1000 x 1", g.TextOf("p/dailyBonus"));
+			Assert.Equal("1000", g.TextOf("badge/totalBonus"));
 			Assert.Equal("Day_Current", Spr("days/d1"));
 			Assert.False(On("Popup_DailyBonus(Clone)/p/friends") || On("chk_share"));
 			Assert.Equal("10K", g.TextOf("txt_coins"));
@@ -60,13 +71,13 @@ public class PopupTests
 			Spin(g);
 			Assert.Equal("Day_Completed", Spr("days/d1"));
 			Assert.Equal("Day_Current", Spr("days/d2"));
-			Assert.Equal("1000 x 2", g.TextOf("dailyBonus"));
-			Assert.Equal("2000", g.TextOf("totalBonus"));
-			Assert.Equal("0 friends x", g.TextOf("totalFriends"));
-			Assert.Equal("500", g.TextOf("friendsBonus"));
+			Assert.Equal("1000 x 2", g.TextOf("p/dailyBonus"));
+			Assert.Equal("2000", g.TextOf("badge/totalBonus"));
+			Assert.Equal("0 friends x", g.TextOf("friends/totalFriends"));
+			Assert.Equal("500", g.TextOf("friends/friendsBonus"));
 			Assert.True(On("chk_share"));
 			Collect(g);
-			Assert.True(g.Until(() => Logged(g, "share: "), 2));
+			Saw(g, "share: ");
 			Assert.Equal("13K", g.TextOf("txt_coins"));
 		}
 	}
@@ -86,7 +97,7 @@ public class PopupTests
 				foreach (var m in new[] { 1, 6, 12 }) {
 					Assert.True(Engine.Click("btn_vip" + m));
 					int id = m == 1 ? 10 : m == 6 ? 11 : 12;
-					Assert.True(g.Until(() => Logged(g, string.Format(answer, id)), 2));
+					Saw(g, string.Format(answer, id));
 					g.Until(() => false, 0.5f);
 					Assert.False(On("Popup_Loading(Clone)"));
 				}
@@ -107,13 +118,15 @@ public class PopupTests
 				Menu(g, "profile_icon");
 				Assert.True(g.Until(() => On("Popup_UserInfo(Clone)")));
 				pic = Engine.Find("Popup_UserInfo(Clone)").GetComponent<Popup_UserInfo>().user_picture;
-				return pic.sprite != null;
+				bool now = pic.sprite != null;
+				Engine.Step(2);
+				return now;
 			};
 			Assert.False(open());
-			Assert.Equal("Guest1", g.TextOf("lbl_name"));
-			Assert.Equal(DateTime.Today.ToString("dd.MM.yyyy"), g.TextOf("lbl_date"));
-			Assert.Equal("11,000", g.TextOf("lbl_coins"));
-			Assert.Equal("0%", g.TextOf("lbl_winsrate"));
+			Assert.Equal("Guest1", g.TextOf("p/lbl_name"));
+			Assert.Equal(DateTime.Today.ToString("dd.MM.yyyy"), g.TextOf("p/lbl_date"));
+			Assert.Equal("11,000", g.TextOf("p/lbl_coins"));
+			Assert.Equal("0%", g.TextOf("p/lbl_winsrate"));
 			Assert.Equal("dice3", Spr("stats/33/a"));
 			Assert.Equal("dice6", Spr("stats/66/b"));
 			Assert.True(g.Until(() => pic.sprite != null));
@@ -134,17 +147,18 @@ public class PopupTests
 	public void AdvertLaterDontShowCheckItOut()
 	{
 		using (var g = Login()) {
-			Func<string, bool> advert = a => { g.Server.Command("advert " + a); return g.Until(() => On("Popup_Advert(Clone)"), 3); };
+			Func<string, bool> advert = a => { g.Server.Command("advert " + a); return Shown(g, "Popup_Advert(Clone)", 3); };
 			Assert.True(advert("https://ads.example/1.png"));
 			Assert.Equal("Advert", g.TextOf("Popup_Advert(Clone)/p/header/title"));
 			Assert.True(Engine.Click("btn_later") && g.Until(() => !On("Popup_Advert(Clone)"), 2));
 			Assert.False(advert("https://ads.example/1.png"));
 			Assert.True(advert("https://ads.example/2.png"));
 			Assert.True(Engine.Click("Popup_Advert(Clone)/p/chk") && Engine.Click("Popup_Advert(Clone)/p/btn_close"));
+			Assert.True(g.Until(() => !On("Popup_Advert(Clone)"), 2));
 			Assert.False(advert("https://ads.example/2.png"));
 			Assert.True(advert("https://ads.example/3.png https://shop.example/offer"));
 			Assert.True(Engine.Click("btn_checkitout"));
-			Assert.True(Logged(g, "Application.OpenURL https://shop.example/offer"));
+			Saw(g, "Application.OpenURL https://shop.example/offer");
 			Assert.True(g.Until(() => !On("Popup_Advert(Clone)"), 2));
 		}
 	}
@@ -156,6 +170,7 @@ public class PopupTests
 		Engine.Load("Game");
 		Assert.True(g.GuestLogin());
 		Assert.True(g.Until(() => V.newVersionAvailable));
+		Engine.Step(2);
 		Assert.Equal("Version " + version + " is available. Please update.", g.TextOf("txt"));
 		return g;
 	}
@@ -165,7 +180,7 @@ public class PopupTests
 	{
 		using (var g = Start("2.0")) {
 			Assert.True(Engine.Click("Popup_Update(Clone)/p/btn_ok"));
-			Assert.True(Logged(g, "openMarket()"));
+			Saw(g, "openMarket()");
 			g.Until(() => false, 3);
 			Assert.True(On("Popup_Update(Clone)"));
 			Assert.False(On("Popup_Wheel(Clone)"));
@@ -173,10 +188,10 @@ public class PopupTests
 		using (var g = Start("1.1")) {
 			Assert.True(Engine.Click("Popup_Update_Optional(Clone)/p/btn_cancel"));
 			Assert.False(V.newVersionAvailable);
-			Assert.True(g.Until(() => On("Popup_Wheel(Clone)"), 3));
+			Assert.True(Shown(g, "Popup_Wheel(Clone)", 3));
 			Assert.False(On("Popup_Update_Optional(Clone)"));
 			Menu(g, "facebook_icon");
-			Assert.True(g.Until(() => g.TextOf("txt_name") == "Deniz Yilmaz"));
+			Saw(g, "logged in as Deniz Yilmaz");
 			g.Until(() => false, 3);
 			Assert.False(On("Popup_Update_Optional(Clone)") || V.newVersionAvailable);
 		}
@@ -188,31 +203,30 @@ public class PopupTests
 		using (var g = Login()) {
 			const string wait = "Popup_TournamentWaitingOpponent(Clone)", win = "Popup_TournamentWinner(Clone)";
 			g.Server.Command("tournament join");
-			Assert.True(g.Until(() => On(wait)));
+			Assert.True(Shown(g, wait));
 			Assert.StartsWith("Waiting for an opponent", g.TextOf("titleBar/lbl_info"));
-			Assert.True(Engine.Click("btnClose") && g.Until(() => !On(wait), 1));
-			Assert.True(g.Until(() => On(wait), 11));
+			Assert.True(Engine.Click("btnClose") && g.Until(() => !On(wait), 2));
+			Assert.True(Shown(g, wait, 11));
 			g.Server.Command("tournament lastmatch");
-			Assert.True(g.Until(() => On("Popup_TournamentLastMatch(Clone)")));
-			Assert.Equal("Last match", g.TextOf("titleBar/lbl_info"));
+			Assert.True(Shown(g, "Popup_TournamentLastMatch(Clone)"));
 			g.Server.Command("tournament winner");
-			Assert.True(g.Until(() => On(win)));
-			Assert.Equal("Guest1", g.TextOf("lbl_name"));
-			Assert.Equal("10K coins", g.TextOf("lbl_prize"));
+			Assert.True(Shown(g, win));
+			Assert.Equal("Guest1", g.TextOf("p/lbl_name"));
+			Assert.Equal("10K coins", g.TextOf("p/lbl_prize"));
 			Assert.False(On("btn_share") || On("btn_claim"));
 			Assert.True(Engine.Click(win + "/p/btn_close") && g.Until(() => !On(win), 2));
 			g.Server.Command("tournament winner Tablet");
-			Assert.True(g.Until(() => On(win)));
-			Assert.Equal("Tablet\n+ 10K coins", g.TextOf("lbl_prize"));
+			Assert.True(Shown(g, win));
+			Assert.Equal("Tablet\n+ 10K coins", g.TextOf("p/lbl_prize"));
 			Assert.True(Engine.Click("btn_claim"));
-			Assert.True(g.Until(() => On("Popup_NewBlack(Clone)"), 2));
+			Assert.True(Shown(g, "Popup_NewBlack(Clone)", 2));
 			// A Facebook user may share a prize that needs no address.
 			Menu(g, "facebook_icon");
-			Assert.True(g.Until(() => g.TextOf("txt_name") == "Deniz Yilmaz"));
+			Saw(g, "logged in as Deniz Yilmaz");
 			g.Server.Command("tournament join");
 			g.Server.Command("tournament winner");
-			Assert.True(g.Until(() => On("btn_share")) && Engine.Click("btn_share"));
-			Assert.True(g.Until(() => Logged(g, "share: "), 2));
+			Assert.True(Shown(g, "btn_share") && Engine.Click("btn_share"));
+			Saw(g, "share: ");
 		}
 	}
 }

@@ -9,7 +9,7 @@ public class StartTests
 	static Vars V => Vars.Instance;
 	static GameObject F(string n) => Engine.Find(n);
 	const string Msg = "Popup_NewBlack(Clone)/p/content/txt_message";
-	static bool LoginShown() => GameManager.Instance.loginPopup.transform.position.y == Screen.height / 2f;
+	static bool LoginShown(TestGame g) => g.Log.Contains("GoogleAnalyticsV4: LogScreen Login") && GameManager.Instance.loginPopup.transform.position.y == Screen.height / 2f;
 	static int Count(TestGame g, string s) => g.Log.Count(l => l.Contains(s));
 
 	static void Click(TestGame g, string n)
@@ -31,11 +31,11 @@ public class StartTests
 			Assert.True(g.Until(() => F("Popup_Loading(Clone)") != null, 1));
 			Assert.True(g.Until(() => F("Popup_AssetsDownloading(Clone)") != null));
 			Assert.Matches("^[0-9]+%$", g.TextOf("lbl_progress"));
-			Assert.True(g.Until(LoginShown, 20));
+			Assert.True(g.Until(() => LoginShown(g), 20));
 			Assert.Equal(2, DorvitecStore.Instance.actualItemPackage.version);
 			g.Restart();
 			bool shown = false;
-			Assert.True(g.Until(() => { shown |= F("Popup_AssetsDownloading(Clone)") != null; return LoginShown(); }, 20));
+			Assert.True(g.Until(() => { shown |= F("Popup_AssetsDownloading(Clone)") != null; return LoginShown(g); }, 20));
 			Assert.False(shown);
 			Assert.Equal(2, DorvitecStore.Instance.actualItemPackage.version);
 		}
@@ -52,7 +52,7 @@ public class StartTests
 				Assert.True(g.Until(() => F("btn_ok") != null));
 				Environment.SetEnvironmentVariable("UNITY_INTERNET", null);
 				Click(g, "btn_ok");
-				Assert.True(g.Until(LoginShown, 20));
+				Assert.True(g.Until(() => LoginShown(g), 20));
 			}
 		});
 	}
@@ -69,8 +69,7 @@ public class StartTests
 			Assert.Equal("Level 1", g.TextOf("top/level/txt_level"));
 			g.Restart();
 			Assert.True(g.GuestLogin());
-			Assert.Equal(1, Count(g, "login error 2"));
-			Assert.Equal(1, Count(g, "registered"));
+			Assert.Equal(0, Count(g, "login error") + Count(g, "registered"));
 			Assert.Equal("Guest1", g.TextOf("top/txt_name"));
 		}
 	}
@@ -107,9 +106,11 @@ public class StartTests
 
 			g.Server.Command("drop");
 			Assert.True(g.Until(() => F("btn_ok") != null));
+			GameObject lost = F("Popup_NewBlack(Clone)");
 			V.reconnect_timer = 1;
 			Engine.Run(2);
-			Assert.Single(GameManager.Instance.GetComponentsInChildren<Popup_NewBlack>());
+			Assert.Equal(2, Count(g, "connection lost"));
+			Assert.True(lost != null && lost == F("Popup_NewBlack(Clone)"));
 			Click(g, "btn_ok");
 			Assert.True(g.LoggedIn());
 			Assert.Equal(2, Count(g, "logged in as"));
@@ -126,7 +127,7 @@ public class StartTests
 	public void NotificationsShowOnActiveScreen()
 	{
 		using (var g = new TestGame()) {
-			Assert.True(g.Until(() => F("btn_guest") != null, 20));
+			Assert.True(g.Until(() => LoginShown(g), 20));
 			Engine.Send("AndroidManager", "fromNotification", "{\"cameFromNotification\":\"true\",\"notificationMessage\":\"Free coins!\"}");
 			Assert.True(g.GuestLogin());
 			Assert.Contains(g.Log, l => l.Contains("NotificationClick {Message: Free coins!}"));
@@ -175,7 +176,7 @@ public class StartTests
 	public void EscapeWhileDisconnectedAsksToQuit()
 	{
 		using (var g = new TestGame()) {
-			Assert.True(g.Until(() => F("btn_guest") != null, 20));
+			Assert.True(g.Until(() => LoginShown(g), 20));
 			Engine.Key(KeyCode.Escape);
 			Engine.Step(2);
 			Assert.Equal("Do you want to quit the game?", g.TextOf(Msg));

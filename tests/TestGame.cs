@@ -85,6 +85,7 @@ public sealed class TestGame : IDisposable
 	{
 		Engine.Reset();
 		ClearStatics();
+		Log.Clear();
 		Engine.Load("Game");
 	}
 
