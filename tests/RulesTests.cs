@@ -17,7 +17,7 @@ public class RulesTests
 		try {
 			using (var g = new TestGame()) {
 				Assert.True(g.Until(() => g.Find("btn_facebook") != null));
-				Text store = Engine.All().Select(o => o.GetComponent<LocalizedText>()).First(t => t != null && t.key == "store").GetComponent<Text>();
+				Text hidden = Engine.All().First(o => Engine.PathOf(o).EndsWith("tournament/info")).GetComponent<Text>();
 				Assert.Equal("TR", V.defaultLanguageString);
 				Assert.Equal("Facebook ile bağlan", g.TextOf("btn_facebook/label"));
 				foreach (string lang in new[] { "EN", "TR", "EN" }) {
@@ -25,7 +25,7 @@ public class RulesTests
 					bool en = lang == "EN";
 					Assert.Equal(lang, V.defaultLanguageString);
 					Assert.Equal(en ? "Connect with Facebook" : "Facebook ile bağlan", g.TextOf("btn_facebook/label"));
-					Assert.Equal(en ? "Store" : "Mağaza", store.text);
+					Assert.Equal(en ? "Tournament" : "Turnuva", hidden.text); // on a hidden view too
 					Assert.Equal(en ? "Close" : "Kapat", LocalizedString.getText(Lang.Texts.close));
 					Assert.Equal("Only", LocalizedString.getText("Only"));
 				}
