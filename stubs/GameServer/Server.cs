@@ -88,7 +88,7 @@ namespace GameServer
 			{
 				HttpListenerContext c;
 				try { c = w.GetContext(); } catch (Exception) { return; }
-				ThreadPool.QueueUserWorkItem(_ => Handle(c));
+				new Thread(() => Handle(c)) { IsBackground = true }.Start();
 			}
 		}
 

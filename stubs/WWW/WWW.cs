@@ -9,7 +9,6 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
 using System.Threading;
-using System.Threading.Tasks;
 
 namespace UnityEngine
 {
@@ -41,15 +40,16 @@ namespace UnityEngine
 			if (cacheFile != null && File.Exists(cacheFile)) { data = File.ReadAllBytes(cacheFile); done = true; return; }
 			Busy(1);
 			var target = Rewrite(url);
-			Task.Run(async () => {
+			// A thread of its own, so a busy thread pool does not hold the bytes back.
+			new Thread(() => {
 				try {
-					using (var resp = await client.GetAsync(target, HttpCompletionOption.ResponseHeadersRead, cts.Token)) {
+					using (var resp = client.Send(new HttpRequestMessage(HttpMethod.Get, target), HttpCompletionOption.ResponseHeadersRead, cts.Token)) {
 						long total = resp.Content.Headers.ContentLength ?? -1;
 						var ms = new MemoryStream();
-						using (var s = await resp.Content.ReadAsStreamAsync(cts.Token)) {
+						using (var s = resp.Content.ReadAsStream(cts.Token)) {
 							var buf = new byte[8192];
 							int n;
-							while ((n = await s.ReadAsync(buf, 0, buf.Length, cts.Token)) > 0) {
+							while ((n = s.Read(buf, 0, buf.Length)) > 0) {
 								ms.Write(buf, 0, n);
 								if (total > 0) prog = Math.Min(0.99f, (float)ms.Length / total);
 							}
@@ -63,7 +63,7 @@ namespace UnityEngine
 				}
 				done = true;
 				Busy(-1);
-			});
+			}) { IsBackground = true }.Start();
 		}
 
 		static void Busy(int d) { lock (client) Engine.WwwInFlight = Math.Max(0, Engine.WwwInFlight + d); }
