@@ -60,7 +60,7 @@ public static class Program
 		case "scroll": Engine.Scroll(F(w[1])); Engine.Step(); break;
 		case "pause": Engine.Pause(true); break;
 		case "resume": Engine.Pause(false); break;
-		case "send": Engine.Send(w[1], w[2], w.Length > 3 ? rest.Substring(rest.IndexOf(w[2]) + w[2].Length).Trim() : null); break;
+		case "send": w = line.Split(' ', 4, StringSplitOptions.RemoveEmptyEntries); Engine.Send(w[1], w[2], w.Length > 3 ? w[3] : null); break;
 		case "load": Engine.Load(w[1], w.Length > 2 ? Engine.Find(w[2]).transform : null); break;
 		case "server": Console.Write(server.Command(rest)); break;
 		default: Console.WriteLine("unknown command: " + w[0]); break;

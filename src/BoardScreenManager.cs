@@ -293,9 +293,6 @@ public class BoardScreenManager : MonoBehaviour
 
 	public void connectionLost()
 	{
-		if (Vars.Instance.connectionLostShown)
-			return;
-		Vars.Instance.connectionLostShown = true;
 		PopupManager.popup_messageWithButton(LocalizedString.getText(Lang.Texts.noServerConnection), GameManager.Instance.connectionLostResume, GameManager.Instance.connectionLostResume, gameObject);
 	}
 

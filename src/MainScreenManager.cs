@@ -18,7 +18,6 @@ public class MainScreenManager : MonoBehaviour
 	public Text txt_coins;
 	public LevelProgress levelProgress;
 	public PagedScroller lobbyPages;
-	public BetViewSlider betViewSlider;
 	public TitleBar titleBar;
 	public GameObject tournamentView;
 	public CoinShine coinShine;
@@ -37,13 +36,6 @@ public class MainScreenManager : MonoBehaviour
 	SideMenuButton fbEntry;
 	List<KeyValuePair<Text, string>> menuTexts = new List<KeyValuePair<Text, string>>();
 
-	// "English|Türkçe" picked by the current language.
-	public static string T(string s)
-	{
-		string[] p = s.Split('|');
-		return Vars.Instance.defaultLanguageString == "TR" && p.Length > 1 ? p[1] : p[0];
-	}
-
 	void Awake()
 	{
 		Instance = this;
@@ -58,12 +50,12 @@ public class MainScreenManager : MonoBehaviour
 		tab2.onClick = () => tab1.selected(false);
 		tab1.selected(true);
 		hideTournament();
-		menu("store_icon", "Store|Mağaza", () => DorvitecStore.Instance.show(gameObject));
-		menu("coins_icon", "Free Coins|Bedava Altın", freeCoins);
-		menu("vip_icon", "VIP|VIP", vip);
-		menu("profile_icon", "Profile|Profil", profile);
-		menu("language_icon", "Türkçe|English", () => { GameManager.Instance.switchLanguage(); sideMenuOpened(); myVarsUpdated(); });
-		fbEntry = menu("facebook_icon", "Connect with Facebook|Facebook ile bağlan", GameManager.Instance.loginWithFacebook);
+		menu("store_icon", Lang.Texts.store, () => DorvitecStore.Instance.show(gameObject));
+		menu("coins_icon", Lang.Texts.freeCoins, freeCoins);
+		menu("vip_icon", Lang.Texts.vip, vip);
+		menu("profile_icon", Lang.Texts.profile, profile);
+		menu("language_icon", Lang.Texts.language, () => { GameManager.Instance.switchLanguage(); sideMenuOpened(); myVarsUpdated(); });
+		fbEntry = menu("facebook_icon", Lang.Texts.facebookLogin, GameManager.Instance.loginWithFacebook);
 		sideMenuOpened();
 		Chartboost.didCompleteRewardedVideo += videoCompleted;
 		coinShine.shine();
@@ -76,7 +68,7 @@ public class MainScreenManager : MonoBehaviour
 
 	SideMenuButton menu(string icon, string title, UnityAction a)
 	{
-		SideMenuButton b = sideMenu.addButton(icon, T(title), a);
+		SideMenuButton b = sideMenu.addButton(icon, LocalizedString.getText(title), a);
 		b.name = icon;
 		menuTexts.Add(new KeyValuePair<Text, string>(b.label, title));
 		return b;
@@ -102,7 +94,7 @@ public class MainScreenManager : MonoBehaviour
 		Version now, latest;
 		if (!updateAsked && Version.TryParse(Utils.getVersion(), out now) && Version.TryParse("" + v.settings.version, out latest) && latest > now) {
 			v.newVersionAvailable = updateAsked = true;
-			string msg = string.Format(T("Version {0} is available. Please update.|{0} sürümü çıktı. Lütfen güncelleyin."), latest);
+			string msg = string.Format(LocalizedString.getText("Version {0} is available. Please update.|{0} sürümü çıktı. Lütfen güncelleyin."), latest);
 			if (latest.Major > now.Major) {
 				Popup_Update u = PopupManager.popup_update(gameObject);
 				u.textObject.text = msg;
@@ -179,7 +171,7 @@ public class MainScreenManager : MonoBehaviour
 		foreach (DictionaryEntry c in counts) {
 			Transform p = page((string)c.Key);
 			if (p != null)
-				p.GetComponentsInChildren<Text>(true)[1].text = c.Value + " " + T("players|oyuncu");
+				p.GetComponentsInChildren<Text>(true)[1].text = c.Value + " " + LocalizedString.getText("players|oyuncu");
 		}
 	}
 
@@ -197,7 +189,7 @@ public class MainScreenManager : MonoBehaviour
 	public void sideMenuOpened()
 	{
 		foreach (KeyValuePair<Text, string> t in menuTexts)
-			t.Key.text = T(t.Value);
+			t.Key.text = LocalizedString.getText(t.Value);
 		if (fbEntry != null)
 			fbEntry.gameObject.SetActive(Utils.isGuest());
 	}
@@ -237,7 +229,7 @@ public class MainScreenManager : MonoBehaviour
 			tournamentView.SetActive(true);
 		titleBar.gameObject.SetActive(true);
 		titleBar.roomname = r.Name;
-		titleBar.changeTitleName(T("Tournament|Turnuva"));
+		titleBar.changeTitleName(LocalizedString.getText("Tournament|Turnuva"));
 		titleBar.changeTitleImage(titleBar.sprite_tournaments);
 		showTournament_delayed(r);
 	}
@@ -249,7 +241,7 @@ public class MainScreenManager : MonoBehaviour
 			return;
 		Vars.Instance.tournamentUpdated = false;
 		int ts = r.GetVariable("ts").GetIntValue();
-		titleBar.lbl_info.text = ts == 0 ? T("Waiting for an opponent|Rakip bekleniyor") + " " + DateTime.Now.ToString("HH:mm:ss") : ts == 1 ? T("Last match|Son maç") : T("Finished|Bitti");
+		titleBar.lbl_info.text = ts == 0 ? LocalizedString.getText("Waiting for an opponent|Rakip bekleniyor") + " " + DateTime.Now.ToString("HH:mm:ss") : ts == 1 ? LocalizedString.getText("Last match|Son maç") : LocalizedString.getText("Finished|Bitti");
 		if (ts == 0)
 			PopupManager.popup_tournamentWaitingOpponent(gameObject).show();
 	}
@@ -348,7 +340,7 @@ public class MainScreenManager : MonoBehaviour
 	{
 		if (Utils.isGuest())
 			return;
-		FB.AppRequest(T("Come and play backgammon with me!|Benimle tavla oynamaya gel!"), null, null, null, null, string.Empty, "Backgammon",
+		FB.AppRequest(LocalizedString.getText("Come and play backgammon with me!|Benimle tavla oynamaya gel!"), null, null, null, null, string.Empty, "Backgammon",
 			r => Debug.Log("invite: " + r.RawResult));
 	}
 
@@ -357,7 +349,10 @@ public class MainScreenManager : MonoBehaviour
 		string link = string.IsNullOrEmpty(Vars.Instance.shareLink) ? GameManager.Instance.fb_link : Vars.Instance.shareLink;
 		if (Utils.isGuest() || string.IsNullOrEmpty(link))
 			return;
-		FB.ShareLink(new Uri(link), GameManager.Instance.appName, string.Empty, null, r => Debug.Log("share: " + r.RawResult));
+		var share = Vars.Instance.lastFBShareObject;
+		Vars.Instance.lastFBShareObject = null;
+		string text = share == null ? string.Empty : string.Format(LocalizedString.getText("I got {0} coins of daily bonus!|{0} altın günlük bonus kazandım!"), share.GetInt("value"));
+		FB.ShareLink(new Uri(link), GameManager.Instance.appName, text, null, r => Debug.Log("share: " + r.RawResult));
 	}
 
 	public void pushNotificationReceived(string title, string message, string lobby)

@@ -81,7 +81,7 @@ public class SmartFoxEvents
 			if (r.ContainsVariable("s"))
 				rooms.Add(r);
 		v.defaultRooms = rooms.ToArray();
-		v.myItems = JsonUtility.FromJson<Vars.MyItemList>("{\"items\":" + (d.ContainsKey("items") ? d.GetUtfString("items") : "[]") + "}").items;
+		v.myItems = arr<Vars.MyItem>(d, "items");
 		v.storePrices = arr<StoreItem>(d, "prices");
 		v.myTickets = new List<TournamentTicket>(arr<TournamentTicket>(d, "tickets"));
 		v.db_day = d.GetInt("db_day");
@@ -162,12 +162,12 @@ public class SmartFoxEvents
 			m.showTournament_delayed(r);
 		} else if (ts == 1) {
 			Popup_TournamentLastMatch p = PopupManager.popup_tournamentLastMatch(m.gameObject);
-			p.lbl_title.text = MainScreenManager.T("Last match|Son maç");
+			p.lbl_title.text = LocalizedString.getText("Last match|Son maç");
 			p.show();
 		} else if (ts == 2) {
 			string w = r.ContainsVariable("w") ? r.GetVariable("w").GetStringValue() : string.Empty;
 			PopupManager.popup_tournamentWinner(m.gameObject).setData(w, w, r, m.shareOnFacebook,
-				() => PopupManager.popup_message(MainScreenManager.T("We will contact you about your prize.|Ödülünüz için sizinle iletişime geçeceğiz."), m.gameObject));
+				() => PopupManager.popup_message(LocalizedString.getText("We will contact you about your prize.|Ödülünüz için sizinle iletişime geçeceğiz."), m.gameObject));
 		}
 	}
 
@@ -202,7 +202,7 @@ public class SmartFoxEvents
 			break;
 		case "adsBonus":
 			if (ok)
-				PopupManager.popup_message(string.Format(MainScreenManager.T("You earned {0} coins!|{0} altın kazandınız!"), v.settings.ads_bonus), screen);
+				PopupManager.popup_message(string.Format(LocalizedString.getText("You earned {0} coins!|{0} altın kazandınız!"), v.settings.ads_bonus), screen);
 			break;
 		case "info":
 			JSONNode member = JSON.Parse(p.GetUtfString("member"));
@@ -236,7 +236,7 @@ public class SmartFoxEvents
 			PopupManager.closeLoading();
 			log("payment answered ok=" + ok);
 			if (!ok)
-				PopupManager.popup_message(MainScreenManager.T("The payment was not completed.|Ödeme tamamlanmadı."), screen);
+				PopupManager.popup_message(LocalizedString.getText("The payment was not completed.|Ödeme tamamlanmadı."), screen);
 			break;
 		default:
 			log("extension " + cmd);

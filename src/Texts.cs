@@ -7,7 +7,6 @@ namespace Lang
 		public static string yes = "Yes|Evet";
 		public static string no = "No|Hayır";
 		public static string close = "Close|Kapat";
-		public static string retry = "Retry|Tekrar dene";
 		public static string later = "Later|Sonra";
 		public static string pleaseWait = "Please wait|Lütfen bekleyin";
 		public static string coins = "coins|altın";
@@ -24,15 +23,11 @@ namespace Lang
 		public static string buyCoins = "Buy coins|Altın satın al";
 		public static string youDontHaveCoins = "You don't have enough coins.|Yeterli altının yok.";
 		public static string noServerConnection = "Cannot connect to the server. Please check your internet connection.|Sunucuya bağlanılamıyor. Lütfen internet bağlantını kontrol et.";
-		public static string connectionLost = "The connection to the server was lost.|Sunucu bağlantısı koptu.";
 		public static string quitRequest = "Do you want to quit the game?|Oyundan çıkmak istiyor musun?";
-		public static string updateRequired = "A new version is out. Please update the game to go on playing.|Yeni sürüm çıktı. Oynamaya devam etmek için lütfen oyunu güncelle.";
-		public static string updateOptional = "A new version is out. Do you want to update now?|Yeni sürüm çıktı. Şimdi güncellemek ister misin?";
 		public static string store = "Store|Mağaza";
 		public static string vip = "VIP|VIP";
 		public static string profile = "Profile|Profil";
 		public static string language = "Türkçe|English";
 		public static string facebookLogin = "Connect with Facebook|Facebook ile bağlan";
-		public static string giftReceived = "sent you a gift|sana hediye gönderdi";
 	}
 }

@@ -78,6 +78,7 @@ public class StartTests
 	public void FacebookLoginFromPopupAndFromGuest()
 	{
 		using (var g = new TestGame()) {
+			Assert.True(g.Until(() => LoginShown(g), 20));
 			Click(g, "LoginPopup/btn_facebook");
 			Assert.True(g.LoggedIn());
 			Assert.Contains("server: registered Deniz Yilmaz (facebook)", g.Log);
@@ -120,6 +121,11 @@ public class StartTests
 			Engine.Pause(true);
 			Engine.Pause(false);
 			Assert.True(g.LoggedIn());
+
+			g.Server.Command("join");	// lost in a game: the popup is on the board
+			Assert.True(g.Until(() => BoardScreenManager.Instance.isActiveAndEnabled));
+			g.Server.Command("drop");
+			Assert.True(g.Until(() => F("BoardScreen/Popup_NewBlack(Clone)") != null));
 		}
 	}
 

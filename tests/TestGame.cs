@@ -91,6 +91,7 @@ public sealed class TestGame : IDisposable
 
 	public void Dispose()
 	{
+		Engine.Logged -= Log.Add;
 		Engine.Reset();
 		Server.Stop();
 		try { Directory.Delete(Data, true); } catch (IOException) { }

@@ -23,7 +23,7 @@ namespace ChartboostSDK
 	public static class Chartboost
 	{
 		const int Reward = 1;
-		static readonly HashSet<CBLocation> cached = new HashSet<CBLocation>();
+		internal static readonly HashSet<CBLocation> cached = new HashSet<CBLocation>();
 		public static event Action<CBLocation> didCacheRewardedVideo, didDisplayRewardedVideo, didDismissRewardedVideo, didCloseRewardedVideo, didClickRewardedVideo;
 		public static event Action<CBLocation, int> didCompleteRewardedVideo;
 		public static event Action<CBLocation, CBImpressionError> didFailToLoadRewardedVideo;

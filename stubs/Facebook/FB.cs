@@ -50,7 +50,7 @@ namespace Facebook.Unity
 
 	public static class FB
 	{
-		public static bool IsInitialized { get; private set; }
+		public static bool IsInitialized { get; internal set; }
 		public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
 		public static string AppId { get; private set; } = "0";
 

@@ -160,7 +160,8 @@ namespace GameServer
 					users.Add(u = new U { id = users.Count + 1, uid = uid });
 				if (!guest) { u.fb = fb; u.name = name != "" ? name : "Player" + u.id; }
 				u.name ??= "Guest" + u.id;
-				Print("server: registered " + u.name + (guest ? " (device)" : " (facebook)"));
+				string m = "server: registered " + u.name + (guest ? " (device)" : " (facebook)");
+				UnityEngine.Engine.Later(() => Print(m));	// printed on the main thread, as the zone's lines are
 			}
 			return "<response><status>1</status></response>";
 		}

@@ -166,8 +166,7 @@ namespace GameServer
 						break;
 					case "info":
 						string n = p.GetUtfString("u");
-						U t = users.FirstOrDefault(v => v.name == n) ?? me;
-						Ext(cmd, O("member", Profile(n == "Robot" ? null : t)));
+						Ext(cmd, O("member", Profile(users.FirstOrDefault(v => v.name == n), n)));
 						break;
 					case "move": Move(p.GetInt("from"), p.GetInt("to")); break;
 					case "rematch":
@@ -182,11 +181,11 @@ namespace GameServer
 			}
 		}
 
-		string Profile(U u)
+		string Profile(U u, string n)
 		{
 			var o = new JsonObject
 			{
-				["name"] = u?.name ?? "Robot", ["username"] = u?.fb ?? u?.name ?? "robot", ["ut"] = u?.fb != null ? "fb" : "guest",
+				["name"] = u?.name ?? n, ["username"] = u?.fb ?? u?.name ?? "robot", ["ut"] = u?.fb != null ? "fb" : "guest",
 				["country"] = u?.country ?? "RB", ["coins"] = (u?.puan ?? 100000).ToString(), ["rating"] = (u?.r ?? 1500).ToString(),
 				["register_date"] = (u?.reg ?? DateTime.Today).ToString("dd.MM.yyyy"), ["wins"] = (u?.wins ?? 0).ToString(), ["loses"] = (u?.loses ?? 0).ToString(),
 				["total_games"] = ((u?.wins ?? 0) + (u?.loses ?? 0)).ToString(), ["wins_rate"] = (u == null || u.wins + u.loses == 0 ? 0 : 100 * u.wins / (u.wins + u.loses)).ToString(),

@@ -43,7 +43,8 @@ namespace UnityEngine
 			Input.now.Clear(); Input.prev.Clear(); Input.scroll = ScrollDelta = 0; MousePosition = Centre;
 			time = utime = fixedAcc = 0; frame = 0; Time.timeScale = 1; Time.fixedDeltaTime = 0.02f;
 			Application.logCallbacks.Clear(); Prefabs.templates.Clear(); Prefabs.assets.Clear();
-			QuitRequested = false; WwwInFlight = 0;
+			QuitRequested = false;
+			Facebook.Unity.FB.IsInitialized = false; ChartboostSDK.Chartboost.cached.Clear();
 		}
 
 		public static GameObject Load(string prefab, Transform parent = null)
