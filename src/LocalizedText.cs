@@ -6,11 +6,6 @@ public class LocalizedText : MonoBehaviour
 {
 	public string key;
 
-	void Start()
-	{
-		refresh();
-	}
-
 	void OnEnable()
 	{
 		refresh();

@@ -20,9 +20,6 @@ namespace Analytics
 	public sealed class Flurry : MonoSingleton<Flurry>
 	{
 		public void StartSession(string iOSApiKey, string androidApiKey) { Debug.Log("Flurry: StartSession " + (Application.platform == RuntimePlatform.IPhonePlayer ? iOSApiKey : androidApiKey)); }
-		public void LogEvent(string eventName) { Debug.Log("Flurry: LogEvent " + eventName); }
-		public void LogEvent(string eventName, Dictionary<string, string> parameters) { Debug.Log("Flurry: LogEvent " + eventName + " " + Fabric.Answers.Answers.Text(parameters)); }
-		public void LogUserID(string userId) { Debug.Log("Flurry: LogUserID " + userId); }
 	}
 
 	public static class FlurryAndroid
@@ -40,21 +37,14 @@ namespace Fabric.Answers
 {
 	public static class Answers
 	{
-		internal static string Text<V>(IDictionary<string, V> d) { return d == null ? "" : "{" + string.Join(", ", d.Select(p => p.Key + ": " + p.Value)) + "}"; }
-		static void Log(string what, Dictionary<string, object> attrs) { Debug.Log("Answers: " + what + " " + Text(attrs)); }
+		static void Log(string what, Dictionary<string, object> d) { Debug.Log("Answers: " + what + " " + (d == null ? "" : "{" + string.Join(", ", d.Select(p => p.Key + ": " + p.Value)) + "}")); }
 		public static void LogCustom(string eventName, Dictionary<string, object> customAttributes = null) { Log("Custom " + eventName, customAttributes); }
 		public static void LogSignUp(string method = null, bool? success = null, Dictionary<string, object> customAttributes = null) { Log("SignUp " + method + " " + success, customAttributes); }
-		public static void LogLogin(string method = null, bool? success = null, Dictionary<string, object> customAttributes = null) { Log("Login " + method + " " + success, customAttributes); }
-		public static void LogShare(string method = null, string contentName = null, string contentType = null, string contentId = null, Dictionary<string, object> customAttributes = null) { Log("Share " + method + " " + contentName, customAttributes); }
-		public static void LogInvite(string method = null, Dictionary<string, object> customAttributes = null) { Log("Invite " + method, customAttributes); }
-		public static void LogPurchase(decimal? price = null, string currency = null, bool? success = null, string itemName = null, string itemType = null, string itemId = null, Dictionary<string, object> customAttributes = null) { Log("Purchase " + itemId + " " + price + " " + currency + " " + success, customAttributes); }
 	}
 }
 
 public class GoogleAnalyticsV4 : MonoBehaviour
 {
-	public string androidTrackingCode, IOSTrackingCode, otherTrackingCode, productName, bundleIdentifier, bundleVersion;
-	public int dispatchPeriod = 5;
 	static GoogleAnalyticsV4 instance;
 
 	void Awake() { if (instance == null) instance = this; }
@@ -67,11 +57,6 @@ public class GoogleAnalyticsV4 : MonoBehaviour
 
 	void Log(string m) { Debug.Log("GoogleAnalyticsV4: " + m); }
 	public void StartSession() { Log("StartSession"); }
-	public void StopSession() { Log("StopSession"); }
-	public void DispatchHits() { Log("DispatchHits"); }
-	public void SetUserIDOverride(string userId) { Log("SetUserIDOverride " + userId); }
 	public void LogScreen(string title) { Log("LogScreen " + title); }
 	public void LogEvent(string eventCategory, string eventAction, string eventLabel, long value) { Log("LogEvent " + eventCategory + "/" + eventAction + "/" + eventLabel + "/" + value); }
-	public void LogException(string exceptionDescription, bool isFatal) { Log("LogException " + exceptionDescription + " fatal=" + isFatal); }
-	public void LogTiming(string timingCategory, long timingInterval, string timingName, string timingLabel) { Log("LogTiming " + timingCategory + " " + timingInterval + " " + timingName + " " + timingLabel); }
 }

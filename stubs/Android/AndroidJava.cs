@@ -1,6 +1,5 @@
 // Stand-in for Unity's Android bridge (AndroidJavaClass/Object/Proxy) with the phone's activity behind UnityPlayer.currentActivity.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Text.Json;
@@ -24,7 +23,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class AndroidJavaObject : IDisposable
+	public class AndroidJavaObject
 	{
 		protected readonly string className;
 		readonly object[] ctorArgs;
@@ -46,18 +45,12 @@ namespace UnityEngine
 			Log(className + "." + methodName, args);
 			if (device) Answer(methodName, args ?? new object[0]);
 		}
-		public T Call<T>(string methodName, params object[] args) { Call(methodName, args); return default(T); }
-		public void CallStatic(string methodName, params object[] args) { Log(className + "." + methodName, args); }
-		public T CallStatic<T>(string methodName, params object[] args) { CallStatic(methodName, args); return default(T); }
-		public T Get<T>(string fieldName) { return default(T); }
-		public void Set<T>(string fieldName, T val) { }
 		public T GetStatic<T>(string fieldName)
 		{
 			if (device && className == "com.unity3d.player.UnityPlayer" && fieldName == "currentActivity" && typeof(T) == typeof(AndroidJavaObject))
 				return (T)(object)new AndroidJavaObject("com.unity3d.player.UnityPlayerActivity");
 			return default(T);
 		}
-		public void Dispose() { }
 
 		// What the phone does for the calls the game makes; the rest only log.
 		void Answer(string m, object[] a)

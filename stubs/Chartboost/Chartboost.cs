@@ -5,16 +5,11 @@ using UnityEngine;
 
 namespace ChartboostSDK
 {
-	public enum CBImpressionError { Internal, NoAdFound, TooManyConnections, WrongOrientation }
-
 	public class CBLocation
 	{
 		readonly string name;
 		CBLocation(string n) { name = n; }
-		public static readonly CBLocation Default = new CBLocation("Default"), Startup = new CBLocation("Startup"),
-			HomeScreen = new CBLocation("Home Screen"), MainMenu = new CBLocation("Main Menu"), GameScreen = new CBLocation("Game Screen"),
-			LevelComplete = new CBLocation("Level Complete"), IAPStore = new CBLocation("IAP Store");
-		public static CBLocation locationFromName(string n) { return new CBLocation(n); }
+		public static readonly CBLocation Default = new CBLocation("Default");
 		public override string ToString() { return name; }
 		public override bool Equals(object o) { return o is CBLocation l && l.name == name; }
 		public override int GetHashCode() { return name.GetHashCode(); }
@@ -24,9 +19,8 @@ namespace ChartboostSDK
 	{
 		const int Reward = 1;
 		internal static readonly HashSet<CBLocation> cached = new HashSet<CBLocation>();
-		public static event Action<CBLocation> didCacheRewardedVideo, didDisplayRewardedVideo, didDismissRewardedVideo, didCloseRewardedVideo, didClickRewardedVideo;
+		public static event Action<CBLocation> didCacheRewardedVideo;
 		public static event Action<CBLocation, int> didCompleteRewardedVideo;
-		public static event Action<CBLocation, CBImpressionError> didFailToLoadRewardedVideo;
 
 		public static void cacheRewardedVideo(CBLocation location)
 		{
@@ -38,12 +32,9 @@ namespace ChartboostSDK
 		public static void showRewardedVideo(CBLocation location)
 		{
 			Debug.Log("Chartboost.showRewardedVideo " + location);
-			if (!cached.Contains(location)) { Engine.Later(() => didFailToLoadRewardedVideo?.Invoke(location, CBImpressionError.NoAdFound)); return; }
+			if (!cached.Contains(location)) return;
 			Engine.Later(() => {
-				didDisplayRewardedVideo?.Invoke(location);
 				didCompleteRewardedVideo?.Invoke(location, Reward);
-				didDismissRewardedVideo?.Invoke(location);
-				didCloseRewardedVideo?.Invoke(location);
 				didCacheRewardedVideo?.Invoke(location); // auto-cache: the next video is ready again
 			});
 		}

@@ -9,7 +9,7 @@ namespace DG.Tweening {
 	public delegate T DOGetter<out T>();
 	public delegate void DOSetter<in T>(T v);
 
-	public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic, InQuart, OutQuart, InOutQuart, InQuint, OutQuint, InOutQuint, OutElastic, InBack, OutBack, InOutBack, InBounce, OutBounce }
+	public enum Ease { Unset, Linear, OutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic, InQuart, OutQuart, InOutQuart, InQuint, OutQuint, InOutQuint, OutElastic, InBack, OutBack }
 	public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
 	public enum PathType { Linear, CatmullRom }
 	public enum PathMode { Ignore, Full3D, TopDown2D, Sidescroller2D }
@@ -48,20 +48,10 @@ namespace DG.Tweening {
 			const float s = 1.70158f, PI = Mathf.PI;
 			switch (e) {
 				case Ease.Linear: return t;
-				case Ease.InSine: return 1 - Mathf.Cos(t * PI / 2);
 				case Ease.OutSine: return Mathf.Sin(t * PI / 2);
-				case Ease.InOutSine: return (1 - Mathf.Cos(PI * t)) / 2;
 				case Ease.OutElastic: return t <= 0 || t >= 1 ? t : Mathf.Pow(2, -10 * t) * Mathf.Sin((t * 10 - 0.75f) * 2 * PI / 3) + 1;
 				case Ease.InBack: return t * t * ((s + 1) * t - s);
 				case Ease.OutBack: t -= 1; return t * t * ((s + 1) * t + s) + 1;
-				case Ease.InOutBack: return t < 0.5f ? Eval(Ease.InBack, t * 2) / 2 : 0.5f + Eval(Ease.OutBack, t * 2 - 1) / 2;
-				case Ease.InBounce: return 1 - Eval(Ease.OutBounce, 1 - t);
-				case Ease.OutBounce:
-					const float n = 7.5625f, d = 2.75f;
-					if (t < 1 / d) return n * t * t;
-					if (t < 2 / d) { t -= 1.5f / d; return n * t * t + 0.75f; }
-					if (t < 2.5f / d) { t -= 2.25f / d; return n * t * t + 0.9375f; }
-					t -= 2.625f / d; return n * t * t + 0.984375f;
 			}
 			int k = e - Ease.InQuad;
 			if (k < 0 || k > 11) k = 1;
@@ -100,8 +90,6 @@ namespace DG.Tweening {
 			}
 			all.RemoveAll(t => !t.IsActive());
 		}
-
-		public static void KillAll() { foreach (var t in all.ToArray()) t.Kill(); all.Clear(); }
 
 		public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration) =>
 			Make(null, duration, () => { float a = getter(); return k => setter(a + (endValue - a) * k); });

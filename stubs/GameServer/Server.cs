@@ -44,11 +44,7 @@ namespace GameServer
 			return p;
 		}
 
-		static string Data(string f)
-		{
-			string d = Path.Combine(AppContext.BaseDirectory, "GameServer", f);
-			return File.Exists(d) ? d : Path.Combine(AppContext.BaseDirectory, "stubs", "GameServer", f);
-		}
+		static string Data(string f) => Path.Combine(AppContext.BaseDirectory, "stubs", "GameServer", f);
 
 		public void Start()
 		{

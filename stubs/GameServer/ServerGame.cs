@@ -19,7 +19,7 @@ namespace GameServer
 			if (game != null) cl.RemoveRoom(game);
 			robot = Robot();
 			over = false;
-			game = Join("g_" + nextId, "games", robot, "b", 100, "d", "00", "t", "");
+			game = Join("g_" + nextId, robot, "b", 100, "d", "00", "t", "");
 			Print("server: game " + game.Name + " against Robot, bet 100");
 		}
 
@@ -42,9 +42,9 @@ namespace GameServer
 			return u;
 		}
 
-		Room Join(string name, string group, User other, params object[] kv)
+		Room Join(string name, User other, params object[] kv)
 		{
-			var r = new SFSRoom(nextId++, name, group) { IsGame = true };
+			var r = new SFSRoom(nextId++, name);
 			for (int i = 0; i < kv.Length; i += 2) r.SetVariable(new SFSRoomVariable((string)kv[i], kv[i + 1]));
 			r.AddUser(mine);
 			if (other != null) r.AddUser(other);
@@ -152,7 +152,7 @@ namespace GameServer
 		void Tournament(string what, string prize)
 		{
 			if (tour == null || what == "join")
-				tour = Join("t_" + nextId, "tournaments", null, "ts", 0, "p", mine.Name, "pr", 10000.0, "na", 0);
+				tour = Join("t_" + nextId, null, "ts", 0, "p", mine.Name, "pr", 10000.0, "na", 0);
 			if (what == "lastmatch") RoomVars(tour, "ts", 1);
 			if (what == "winner")
 			{

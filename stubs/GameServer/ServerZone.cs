@@ -43,8 +43,6 @@ namespace GameServer
 				{
 					case int v: o.PutInt(k, v); break;
 					case bool v: o.PutBool(k, v); break;
-					case double v: o.PutDouble(k, v); break;
-					case long v: o.PutLong(k, v); break;
 					case ISFSObject v: o.PutSFSObject(k, v); break;
 					default: o.PutUtfString(k, kv[i + 1]?.ToString()); break;
 				}
@@ -83,7 +81,7 @@ namespace GameServer
 				lobbies = new List<Room>();
 				foreach (int b in Bets)
 				{
-					var r = new SFSRoom(nextId++, "lobby_" + b, "default");
+					var r = new SFSRoom(nextId++, "lobby_" + b);
 					r.SetVariable(new SFSRoomVariable("s", 1));
 					r.SetVariable(new SFSRoomVariable("b", b));
 					client.AddRoom(r);

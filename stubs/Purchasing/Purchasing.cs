@@ -7,21 +7,19 @@ using System.Text.Json;
 
 namespace UnityEngine.Purchasing
 {
-	public enum ProductType { Consumable, NonConsumable, Subscription }
-	public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
-	public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelledPayment, PaymentDeclined, DuplicateTransaction, Unknown }
-	public enum PurchaseProcessingResult { Complete, Pending }
+	public enum ProductType { Consumable }
+	public enum InitializationFailureReason { NoProductsAvailable }
+	public enum PurchaseFailureReason { ProductUnavailable, PaymentDeclined }
+	public enum PurchaseProcessingResult { Complete }
 
 	public class ProductDefinition
 	{
-		public string id, storeSpecificId;
-		public ProductType type;
+		public string id;
 	}
 
 	public class ProductMetadata
 	{
-		public string localizedPriceString = "", localizedTitle = "", localizedDescription = "", isoCurrencyCode = "";
-		public decimal localizedPrice;
+		public string localizedPriceString = "";
 	}
 
 	public class Product
@@ -30,13 +28,11 @@ namespace UnityEngine.Purchasing
 		public ProductMetadata metadata = new ProductMetadata();
 		public bool availableToPurchase;
 		public string transactionID, receipt;
-		public bool hasReceipt { get { return !string.IsNullOrEmpty(receipt); } }
 	}
 
 	public class ProductCollection
 	{
 		public Product[] all = new Product[0];
-		public HashSet<Product> set { get { return new HashSet<Product>(all); } }
 		public Product WithID(string id) { return all.FirstOrDefault(p => p.definition.id == id); }
 	}
 
@@ -47,8 +43,6 @@ namespace UnityEngine.Purchasing
 	{
 		ProductCollection products { get; }
 		void InitiatePurchase(Product product);
-		void InitiatePurchase(string productId);
-		void ConfirmPendingPurchase(Product product);
 	}
 	public interface IStoreListener
 	{
@@ -67,14 +61,11 @@ namespace UnityEngine.Purchasing
 	{
 		internal readonly List<ProductDefinition> products = new List<ProductDefinition>();
 		public static ConfigurationBuilder Instance(IPurchasingModule module, params IPurchasingModule[] more) { return new ConfigurationBuilder(); }
-		public ConfigurationBuilder AddProduct(string id, ProductType type) { products.Add(new ProductDefinition { id = id, storeSpecificId = id, type = type }); return this; }
+		public ConfigurationBuilder AddProduct(string id, ProductType type) { products.Add(new ProductDefinition { id = id }); return this; }
 	}
 
 	public static class UnityPurchasing
 	{
-		// Test switch: when true the store is unreachable (init and purchases fail with PurchasingUnavailable). Never pays either way.
-		public static bool Unavailable;
-
 		public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
 		{
 			var skus = StoreCatalog.Load();
@@ -84,17 +75,12 @@ namespace UnityEngine.Purchasing
 				if (skus.TryGetValue(d.id, out e)) {
 					p.availableToPurchase = true;
 					p.metadata.localizedPriceString = e.GetProperty("price").GetString();
-					p.metadata.localizedPrice = e.GetProperty("price_amount_micros").GetInt64() / 1000000m;
-					p.metadata.isoCurrencyCode = e.GetProperty("price_currency_code").GetString();
-					p.metadata.localizedTitle = e.GetProperty("title").GetString();
-					p.metadata.localizedDescription = e.GetProperty("description").GetString();
 				}
 				return p;
 			}).ToArray() } };
 			Debug.Log("UnityPurchasing.Initialize " + string.Join(",", builder.products.Select(d => d.id)));
 			Engine.Later(() => {
-				if (Unavailable) listener.OnInitializeFailed(InitializationFailureReason.PurchasingUnavailable);
-				else if (!c.products.all.Any(p => p.availableToPurchase)) listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable);
+				if (!c.products.all.Any(p => p.availableToPurchase)) listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable);
 				else listener.OnInitialized(c, c);
 			});
 		}
@@ -104,14 +90,12 @@ namespace UnityEngine.Purchasing
 			readonly IStoreListener listener;
 			public Controller(IStoreListener l) { listener = l; }
 			public ProductCollection products { get; set; }
-			public void InitiatePurchase(string productId) { InitiatePurchase(products.WithID(productId)); }
 			public void InitiatePurchase(Product p)
 			{
 				Debug.Log("UnityPurchasing: InitiatePurchase " + p?.definition.id + " -> unpaid");
-				var why = Unavailable ? PurchaseFailureReason.PurchasingUnavailable : p == null || !p.availableToPurchase ? PurchaseFailureReason.ProductUnavailable : PurchaseFailureReason.PaymentDeclined;
+				var why = p == null || !p.availableToPurchase ? PurchaseFailureReason.ProductUnavailable : PurchaseFailureReason.PaymentDeclined;
 				Engine.Later(() => listener.OnPurchaseFailed(p, why));
 			}
-			public void ConfirmPendingPurchase(Product p) { Debug.Log("UnityPurchasing: ConfirmPendingPurchase " + p?.definition.id); }
 		}
 	}
 

@@ -16,11 +16,6 @@ namespace Sfs2X
 		readonly List<BaseEvent> queue = new List<BaseEvent>();
 		IZone zone;
 
-		public SmartFox() { }
-		public SmartFox(bool debug) { Debug = debug; }
-
-		public bool Debug { get; set; }
-		public bool ThreadSafeMode { get; set; } = true;
 		public ConfigData Config { get; private set; }
 		public bool IsConnected { get; private set; }
 		public string CurrentZone { get; private set; }
@@ -30,7 +25,6 @@ namespace Sfs2X
 		public List<Room> RoomList { get; } = new List<Room>();
 
 		public void Connect() { Connect(Config); }
-		public void Connect(string host, int port) { Connect(new ConfigData { Host = host, Port = port, Zone = Config?.Zone }); }
 		public void Connect(ConfigData cfg)
 		{
 			if (IsConnected) { Log("Already connected"); return; }
@@ -95,12 +89,7 @@ namespace Sfs2X
 			if (!listeners.TryGetValue(eventType, out ls)) listeners[eventType] = ls = new List<EventListenerDelegate>();
 			if (!ls.Contains(listener)) ls.Add(listener);
 		}
-		public void RemoveEventListener(string eventType, EventListenerDelegate listener) { if (listeners.ContainsKey(eventType)) listeners[eventType].Remove(listener); }
 		public void RemoveAllEventListeners() { listeners.Clear(); }
-
-		public Room GetRoomById(int id) { return RoomList.FirstOrDefault(r => r.Id == id); }
-		public Room GetRoomByName(string name) { return RoomList.FirstOrDefault(r => r.Name == name); }
-		public List<Room> GetRoomListFromGroup(string groupId) { return RoomList.Where(r => r.GroupId == groupId).ToList(); }
 
 		// Server-side members, used by the game-server stand-in.
 		public void Deliver(string eventType, Dictionary<string, object> args) { Queue(eventType, args); }
@@ -108,13 +97,11 @@ namespace Sfs2X
 		public void SetJoined(Room r)
 		{
 			AddRoom(r);
-			r.IsJoined = true;
 			if (!JoinedRooms.Contains(r)) JoinedRooms.Add(r);
 			LastJoinedRoom = r;
 		}
 		public void SetLeft(Room r)
 		{
-			r.IsJoined = false;
 			JoinedRooms.Remove(r);
 			if (LastJoinedRoom == r) LastJoinedRoom = JoinedRooms.LastOrDefault();
 		}
@@ -166,7 +153,6 @@ namespace Sfs2X.Core
 		public BaseEvent(string type, IDictionary<string, object> args) { Type = type; Params = new EventParams(args); }
 		public string Type { get; set; }
 		public EventParams Params { get; set; }
-		public object Target { get; set; }
 		public override string ToString() { return Type + " " + string.Join(", ", Params.Select(p => p.Key + "=" + p.Value)); }
 	}
 
@@ -175,13 +161,10 @@ namespace Sfs2X.Core
 		public SFSEvent(string type, IDictionary<string, object> args) : base(type, args) { }
 		public const string CONNECTION = "connection", CONNECTION_LOST = "connectionLost", CONNECTION_RETRY = "connectionRetry",
 			CONNECTION_RESUME = "connectionResume", CONNECTION_ATTEMPT_HTTP = "connectionAttemptHttp", SOCKET_ERROR = "socketError",
-			LOGIN = "login", LOGIN_ERROR = "loginError", LOGOUT = "logout", ROOM_JOIN = "roomJoin", ROOM_JOIN_ERROR = "roomJoinError",
-			ROOM_ADD = "roomAdd", ROOM_REMOVE = "roomRemove", ROOM_VARIABLES_UPDATE = "roomVariablesUpdate",
-			USER_ENTER_ROOM = "userEnterRoom", USER_EXIT_ROOM = "userExitRoom", USER_COUNT_CHANGE = "userCountChange",
+			LOGIN = "login", LOGIN_ERROR = "loginError", ROOM_JOIN = "roomJoin", ROOM_JOIN_ERROR = "roomJoinError",
+			ROOM_REMOVE = "roomRemove", ROOM_VARIABLES_UPDATE = "roomVariablesUpdate", USER_ENTER_ROOM = "userEnterRoom",
 			USER_VARIABLES_UPDATE = "userVariablesUpdate", EXTENSION_RESPONSE = "extensionResponse", OBJECT_MESSAGE = "objectMessage",
-			PUBLIC_MESSAGE = "publicMessage", PRIVATE_MESSAGE = "privateMessage", ADMIN_MESSAGE = "adminMessage",
-			MODERATOR_MESSAGE = "moderatorMessage", ROOM_GROUP_SUBSCRIBE = "roomGroupSubscribe",
-			ROOM_GROUP_UNSUBSCRIBE = "roomGroupUnsubscribe", ROOM_GROUP_SUBSCRIBE_ERROR = "roomGroupSubscribeError",
-			ROOM_GROUP_UNSUBSCRIBE_ERROR = "roomGroupUnsubscribeError";
+			PUBLIC_MESSAGE = "publicMessage", ROOM_GROUP_SUBSCRIBE = "roomGroupSubscribe",
+			ROOM_GROUP_UNSUBSCRIBE = "roomGroupUnsubscribe", ROOM_GROUP_SUBSCRIBE_ERROR = "roomGroupSubscribeError";
 	}
 }

@@ -1,8 +1,6 @@
 // Stand-in for the SimpleJSON library (parsing handed on to System.Text.Json).
-using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Linq;
 using System.Text;
 using System.Text.Json;
 
@@ -15,25 +13,13 @@ namespace SimpleJSON
 
 	public abstract class JSONNode
 	{
-		public virtual JSONNode this[string aKey] { get { return new JSONLazyCreator(this, aKey); } set { } }
-		public virtual JSONNode this[int aIndex] { get { return new JSONLazyCreator(this, null); } set { } }
-		public virtual string Value { get { return ""; } set { } }
+		public virtual JSONNode this[string aKey] { get { return new JSONLazyCreator(); } }
+		public virtual JSONNode this[int aIndex] { get { return new JSONLazyCreator(); } }
+		public virtual string Value { get { return ""; } }
 		public virtual int Count { get { return 0; } }
-		public virtual IEnumerable<JSONNode> Children { get { yield break; } }
-		public virtual IEnumerable<string> Keys { get { yield break; } }
 		public virtual bool IsNull { get { return false; } }
-		public IEnumerator<JSONNode> GetEnumerator() { return Children.GetEnumerator(); }
-		public virtual void Add(string aKey, JSONNode aItem) { }
-		public void Add(JSONNode aItem) { Add(null, aItem); }
-		public virtual JSONNode Remove(string aKey) { return null; }
 
-		public int AsInt { get { return (int)AsDouble; } set { Value = value.ToString(CultureInfo.InvariantCulture); } }
-		public long AsLong { get { long v; return long.TryParse(Value, NumberStyles.Any, CultureInfo.InvariantCulture, out v) ? v : (long)AsDouble; } set { Value = value.ToString(CultureInfo.InvariantCulture); } }
-		public float AsFloat { get { return (float)AsDouble; } set { Value = value.ToString(CultureInfo.InvariantCulture); } }
-		public double AsDouble { get { double v; return double.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : 0; } set { Value = value.ToString(CultureInfo.InvariantCulture); } }
-		public bool AsBool { get { bool v; return bool.TryParse(Value, out v) ? v : !string.IsNullOrEmpty(Value) && Value != "0"; } set { Value = value ? "true" : "false"; } }
-		public JSONArray AsArray { get { return this as JSONArray; } }
-		public JSONClass AsObject { get { return this as JSONClass; } }
+		public double AsDouble { get { double v; return double.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : 0; } }
 
 		public override string ToString() { var sb = new StringBuilder(); Write(sb); return sb.ToString(); }
 		public string ToJSON(int prefix) { return ToString(); }
@@ -79,10 +65,10 @@ namespace SimpleJSON
 				return o;
 			case JsonValueKind.Array:
 				var a = new JSONArray();
-				foreach (var i in e.EnumerateArray()) a.Add(From(i));
+				foreach (var i in e.EnumerateArray()) a.list.Add(From(i));
 				return a;
 			case JsonValueKind.String: return new JSONData(e.GetString());
-			case JsonValueKind.Null: return new JSONLazyCreator(null, null);
+			case JsonValueKind.Null: return new JSONLazyCreator();
 			default: return new JSONData(e.GetRawText(), true);
 			}
 		}
@@ -90,17 +76,9 @@ namespace SimpleJSON
 
 	public class JSONArray : JSONNode
 	{
-		List<JSONNode> list = new List<JSONNode>();
-		public override JSONNode this[int aIndex]
-		{
-			get { return aIndex < 0 || aIndex >= list.Count ? new JSONLazyCreator(this, null) : list[aIndex]; }
-			set { if (aIndex < 0 || aIndex >= list.Count) list.Add(value); else list[aIndex] = value; }
-		}
-		public override JSONNode this[string aKey] { get { return new JSONLazyCreator(this, null); } set { list.Add(value); } }
+		internal List<JSONNode> list = new List<JSONNode>();
+		public override JSONNode this[int aIndex] { get { return aIndex < 0 || aIndex >= list.Count ? new JSONLazyCreator() : list[aIndex]; } }
 		public override int Count { get { return list.Count; } }
-		public override IEnumerable<JSONNode> Children { get { return list; } }
-		public override void Add(string aKey, JSONNode aItem) { list.Add(aItem); }
-		public JSONNode Remove(int i) { var n = list[i]; list.RemoveAt(i); return n; }
 		internal override void Write(StringBuilder sb)
 		{
 			sb.Append('[');
@@ -113,30 +91,13 @@ namespace SimpleJSON
 	{
 		Dictionary<string, JSONNode> dict = new Dictionary<string, JSONNode>();
 		List<string> order = new List<string>();
-		public override JSONNode this[string aKey]
-		{
-			get { JSONNode n; return aKey != null && dict.TryGetValue(aKey, out n) ? n : new JSONLazyCreator(this, aKey); }
-			set { Add(aKey, value); }
-		}
-		public override JSONNode this[int aIndex]
-		{
-			get { return aIndex < 0 || aIndex >= order.Count ? new JSONLazyCreator(this, null) : dict[order[aIndex]]; }
-			set { if (aIndex >= 0 && aIndex < order.Count) dict[order[aIndex]] = value; }
-		}
+		public override JSONNode this[string aKey] { get { JSONNode n; return aKey != null && dict.TryGetValue(aKey, out n) ? n : new JSONLazyCreator(); } }
+		public override JSONNode this[int aIndex] { get { return aIndex < 0 || aIndex >= order.Count ? new JSONLazyCreator() : dict[order[aIndex]]; } }
 		public override int Count { get { return order.Count; } }
-		public override IEnumerable<JSONNode> Children { get { return order.Select(k => dict[k]); } }
-		public override IEnumerable<string> Keys { get { return order; } }
-		public override void Add(string aKey, JSONNode aItem)
+		internal void Add(string aKey, JSONNode aItem)
 		{
-			aKey = aKey ?? Guid.NewGuid().ToString();
 			if (!dict.ContainsKey(aKey)) order.Add(aKey);
 			dict[aKey] = aItem;
-		}
-		public override JSONNode Remove(string aKey)
-		{
-			JSONNode n;
-			if (!dict.TryGetValue(aKey, out n)) return null;
-			dict.Remove(aKey); order.Remove(aKey); return n;
 		}
 		internal override void Write(StringBuilder sb)
 		{
@@ -155,25 +116,14 @@ namespace SimpleJSON
 		bool raw;
 		public JSONData(string aData) { data = aData; }
 		internal JSONData(string aData, bool aRaw) { data = aData; raw = aRaw; }
-		public JSONData(double v) : this(v.ToString("R", CultureInfo.InvariantCulture), true) { }
-		public JSONData(int v) : this(v.ToString(CultureInfo.InvariantCulture), true) { }
-		public JSONData(bool v) : this(v ? "true" : "false", true) { }
-		public override string Value { get { return data; } set { data = value; raw = false; } }
+		public override string Value { get { return data; } }
 		internal override void Write(StringBuilder sb) { if (raw) sb.Append(data); else Quote(sb, data); }
 	}
 
-	// A missing key or a JSON null: == null, Value "", string cast "null"; assigning into it adds it to its parent.
+	// A missing key or a JSON null: == null, Value "", string cast "null".
 	public class JSONLazyCreator : JSONNode
 	{
-		JSONNode parent;
-		string key;
-		public JSONLazyCreator(JSONNode aParent, string aKey) { parent = aParent; key = aKey; }
 		public override bool IsNull { get { return true; } }
-		void Set(JSONNode n) { if (parent != null) parent.Add(key, n); parent = null; }
-		public override JSONNode this[string aKey] { get { return new JSONLazyCreator(this, aKey); } set { var c = new JSONClass(); c.Add(aKey, value); Set(c); } }
-		public override JSONNode this[int aIndex] { get { return new JSONLazyCreator(this, null); } set { var a = new JSONArray(); a.Add(value); Set(a); } }
-		public override void Add(string aKey, JSONNode aItem) { var c = new JSONClass(); c.Add(aKey, aItem); Set(c); }
-		public override string Value { get { return ""; } set { Set(new JSONData(value)); } }
 		internal override void Write(StringBuilder sb) { sb.Append("null"); }
 	}
 }

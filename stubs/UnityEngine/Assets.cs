@@ -22,7 +22,6 @@ namespace UnityEngine
 			return true;
 		}
 		static int BE(byte[] d, int i) => d[i] << 24 | d[i + 1] << 16 | d[i + 2] << 8 | d[i + 3];
-		public void Apply(bool updateMipmaps = true) { }
 		public byte[] EncodeToPNG() => png ?? Blank(width, height);
 		internal static byte[] Blank(int w, int h)
 		{
@@ -76,13 +75,6 @@ namespace UnityEngine
 
 	public class AudioSource : Behaviour
 	{
-		public AudioClip clip;
-		public float volume = 1, pitch = 1;
-		public bool mute, loop;
-		public bool isPlaying { get; private set; }
-		public void Play() => isPlaying = clip != null;
-		public void Stop() => isPlaying = false;
-		public void Pause() => isPlaying = false;
 		public void PlayOneShot(AudioClip c, float volumeScale = 1) { }
 	}
 
@@ -95,22 +87,18 @@ namespace UnityEngine
 	public class Animator : Behaviour
 	{
 		public RuntimeAnimatorController runtimeAnimatorController;
-		public float speed = 1;
 		internal readonly Dictionary<string, object> vars = new Dictionary<string, object>();
-		public string State { get; private set; }
 		int serial;
 		// Plays a state: the events of the clip of that name call their methods on this object at their times.
 		public void Play(string state, int layer = -1, float normalizedTime = 0)
 		{
-			State = state;
 			int s = ++serial;
 			var clip = runtimeAnimatorController?.animationClips.FirstOrDefault(c => c != null && c.name == state);
 			if (clip != null)
 				foreach (var e in clip.events)
-					Engine.Later(e.time / (speed > 0 ? speed : 1), () => { if (s == serial && on) go.SendMessage(e.functionName, e.stringParameter, SendMessageOptions.DontRequireReceiver); });
+					Engine.Later(e.time, () => { if (s == serial && on) go.SendMessage(e.functionName, e.stringParameter, SendMessageOptions.DontRequireReceiver); });
 		}
 		public void SetInteger(string n, int v) => vars[n] = v;
-		public int GetInteger(string n) => vars.TryGetValue(n, out var v) ? (int)v : 0;
 	}
 
 	public class StateMachineBehaviour : Object { }
@@ -119,16 +107,13 @@ namespace UnityEngine
 	{
 		public AnimationClip clip;
 		public string Playing { get; private set; }
-		public bool isPlaying => Playing != null;
 		public bool Play() { Playing = clip?.name ?? ""; return clip != null; }
 		public bool Play(string n) { Playing = n; return true; }
-		public void Stop() => Playing = null;
 	}
 
 	public class CanvasGroup : Behaviour
 	{
 		public float alpha = 1;
-		public bool interactable = true, blocksRaycasts = true, ignoreParentGroups;
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }

@@ -30,15 +30,13 @@ namespace UnityEngine
 		public static float ScrollDelta;
 		public static Vector3 MousePosition = Centre;	// the pointer rests mid-screen
 		static Vector3 Centre => new Vector3(Screen.width / 2, Screen.height / 2, 0);
-		public static List<Touch> Touches = new List<Touch>();
 		public static event Action FrameUpdate, FrameEnd;
-		public static event Action<int> BeforeFrame;
 		public static event Action<string> Logged;
 
 		public static void Reset()
 		{
 			foreach (var g in roots.ToArray()) Kill(g);
-			roots.Clear(); doomed.Clear(); invokes.Clear(); coroutines.Clear(); keys.Clear(); Touches.Clear();
+			roots.Clear(); doomed.Clear(); invokes.Clear(); coroutines.Clear(); keys.Clear();
 			lock (later) later.Clear();
 			Input.now.Clear(); Input.prev.Clear(); Input.scroll = ScrollDelta = 0; MousePosition = Centre;
 			time = utime = fixedAcc = 0; frame = 0; Time.timeScale = 1; Time.fixedDeltaTime = 0.02f;
@@ -66,7 +64,6 @@ namespace UnityEngine
 			for (int n = 0; n < frames; n++)
 			{
 				var sw = Stopwatch.StartNew();
-				Guard(() => BeforeFrame?.Invoke(frame + 1));
 				frame++; float d = dt * Time.timeScale; time += d; utime += dt;
 				Input.prev = Input.now; Input.now = new HashSet<KeyCode>(keys); keys.Clear();
 				Input.scroll = ScrollDelta; ScrollDelta = 0;
@@ -85,11 +82,10 @@ namespace UnityEngine
 					if (Method(i.b.GetType(), i.m) == null) Debug.LogError($"Trying to Invoke method: {i.b.GetType().Name}.{i.m} couldn't be called.");
 					else Call(i.b, i.m);
 				}
-				CoPass(false);
+				CoPass();
 				Guard(() => FrameUpdate?.Invoke());
 				Each(bs, "LateUpdate");
 				Guard(() => FrameEnd?.Invoke());
-				CoPass(true);
 				while (doomed.Count > 0) { var l = doomed.ToArray(); doomed.Clear(); foreach (var o in l) Kill(o); }
 				coroutines.RemoveAll(c => c.done);
 				if (Paced || WwwInFlight > 0) { var w = 25 - (int)sw.ElapsedMilliseconds; if (w > 0) Thread.Sleep(w); }
@@ -119,7 +115,7 @@ namespace UnityEngine
 			{
 				var ps = m.GetParameters();
 				var r = m.Invoke(b, ps.Length == 0 ? null : new[] { arg ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) });
-				if (r is IEnumerator e && b is MonoBehaviour mb) StartCo(mb, e, name);
+				if (r is IEnumerator e && b is MonoBehaviour mb) StartCo(mb, e);
 			}
 			catch (Exception e) { Report(e); }
 		}
@@ -163,11 +159,11 @@ namespace UnityEngine
 			foreach (var k in coroutines) if (k.owner == (object)c) k.done = true;
 		}
 
-		internal static Coroutine StartCo(MonoBehaviour b, IEnumerator e, string method)
+		internal static Coroutine StartCo(MonoBehaviour b, IEnumerator e)
 		{
 			if (e == null) return null;
 			if (!b.go.activeInHierarchy) { Debug.LogError($"Coroutine couldn't be started because the the game object '{b.name}' is inactive!"); return null; }
-			var c = new Coroutine { owner = b, e = e, method = method };
+			var c = new Coroutine { owner = b, e = e };
 			coroutines.Add(c);
 			Advance(c);
 			return c;
@@ -179,14 +175,14 @@ namespace UnityEngine
 			try { more = c.e.MoveNext(); } catch (Exception x) { Report(x); more = false; }
 			if (!more || c.done) { c.done = true; foreach (var pc in coroutines.ToArray()) if (pc.wait == c && !pc.done) Advance(pc); return; }
 			var y = c.e.Current;
-			if (y is IEnumerator ie && !(y is IYieldWait)) y = StartCo(c.owner, ie, null);
+			if (y is IEnumerator ie && !(y is IYieldWait)) y = StartCo(c.owner, ie);
 			if (y is WaitForSeconds w) c.until = time + w.s;
 			c.wait = y;
 		}
-		static void CoPass(bool endOfFrame)
+		static void CoPass()
 		{
 			foreach (var c in coroutines.ToArray())
-				if (!c.done && (c.wait is WaitForEndOfFrame) == endOfFrame && (endOfFrame || c.frame < frame) && Ready(c.wait, c)) Advance(c);
+				if (!c.done && c.frame < frame && Ready(c.wait, c)) Advance(c);
 		}
 		static bool Ready(object w, Coroutine c)
 		{

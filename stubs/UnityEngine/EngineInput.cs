@@ -29,7 +29,7 @@ namespace UnityEngine {
 			var c = Up<IPointerClickHandler>(go);
 			var b = c.OfType<Button>().FirstOrDefault();
 			if (b != null && !b.IsInteractable()) return false;
-			var e = new PointerEventData { position = go.transform.position, pressPosition = go.transform.position, pointerPress = go };
+			var e = new PointerEventData { position = go.transform.position };
 			foreach (var h in Up<IPointerDownHandler>(go)) Do(() => h.OnPointerDown(e));
 			foreach (var h in Up<IPointerUpHandler>(go)) Do(() => h.OnPointerUp(e));
 			foreach (var h in c) Do(() => h.OnPointerClick(e));
@@ -51,10 +51,9 @@ namespace UnityEngine {
 			var end = Up<IEndDragHandler>(go);
 			if (drag.Count + begin.Count + end.Count == 0) return false;
 			Vector2 a = go.transform.position, b = new Vector2(x, y);
-			var e = new PointerEventData { position = a, pressPosition = a, pointerPress = go };
+			var e = new PointerEventData { position = a };
 			var up = Up<IPointerUpHandler>(go);
 			foreach (var h in Up<IPointerDownHandler>(go)) Do(() => h.OnPointerDown(e));
-			e.dragging = true;
 			foreach (var h in begin) Do(() => h.OnBeginDrag(e));
 			for (int i = 1; i <= 10; i++) {
 				var p = Vector2.Lerp(a, b, i / 10f);
@@ -63,7 +62,6 @@ namespace UnityEngine {
 				foreach (var h in drag) if (h as Object != null) Do(() => h.OnDrag(e));
 				Step();
 			}
-			e.dragging = false;
 			foreach (var h in end) if (h as Object != null) Do(() => h.OnEndDrag(e));
 			foreach (var h in up) if (h as Object != null) Do(() => h.OnPointerUp(e));
 			return true;

@@ -19,14 +19,10 @@ namespace UnityEngine
 		public override bool Equals(object o) => o is Object x ? this == x : o is null && !Alive(this);
 		public override int GetHashCode() => base.GetHashCode();
 		public override string ToString() => $"{name} ({GetType().FullName})";
-		public static void Destroy(Object o, float t = 0)
+		public static void Destroy(Object o)
 		{
-			if (!Alive(o)) return;
-			if (t > 0) Engine.Later(t, () => Destroy(o));
-			else if (!Engine.doomed.Contains(o)) Engine.doomed.Add(o);
+			if (Alive(o) && !Engine.doomed.Contains(o)) Engine.doomed.Add(o);
 		}
-		public static void DestroyImmediate(Object o, bool allowAssets = false) => Engine.Kill(o);
-		public static T Instantiate<T>(T o) where T : Object => (T)Prefabs.Clone(o, null, false);
 		public static T Instantiate<T>(T o, Transform parent, bool worldPositionStays = false) where T : Object => (T)Prefabs.Clone(o, parent, worldPositionStays);
 		public static T Instantiate<T>(T o, Vector3 pos, Quaternion rot, Transform parent = null) where T : Object
 		{
@@ -44,8 +40,6 @@ namespace UnityEngine
 	{
 		internal List<Component> comps = new List<Component>();
 		internal bool self = true, asset;
-		public string tag = "Untagged";
-		public int layer;
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
 		public GameObject(string name, params Type[] types) : this(name, false) { foreach (var t in types) AddComponent(t); }
@@ -63,7 +57,6 @@ namespace UnityEngine
 		// As Unity's component queries see a prefab asset: active by its own flags, though it is in no scene.
 		bool activeInTree => asset ? self && !destroyed && (transform.p is null || transform.p.go.activeInTree) : activeInHierarchy;
 		public void SetActive(bool v) { if (self == v) return; self = v; Engine.Refresh(this); }
-		public bool CompareTag(string t) => tag == t;
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 		public Component AddComponent(Type t)
 		{
@@ -76,9 +69,7 @@ namespace UnityEngine
 		}
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 		public Component GetComponent(Type t) => comps.FirstOrDefault(c => !c.destroyed && t.IsInstanceOfType(c));
-		public Component GetComponent(string type) => comps.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type);
 		public T[] GetComponents<T>() => comps.Where(c => !c.destroyed).OfType<T>().ToArray();
-		public Component[] GetComponents(Type t) => comps.Where(c => !c.destroyed && t.IsInstanceOfType(c)).ToArray();
 		internal IEnumerable<GameObject> Tree(bool inactive)
 		{
 			if (!inactive && !activeInTree) yield break;
@@ -87,7 +78,6 @@ namespace UnityEngine
 		}
 		public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Tree(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray();
-		public Component GetComponentInChildren(Type t, bool includeInactive = false) => Tree(includeInactive).Select(g => g.GetComponent(t)).FirstOrDefault(c => c != null);
 		public T GetComponentInParent<T>(bool includeInactive = false)
 		{
 			for (var t = transform; t != null; t = t.p)
@@ -102,7 +92,6 @@ namespace UnityEngine
 				if (!c.destroyed && Engine.Method(c.GetType(), m) != null) { any = true; Engine.Call(c, m, arg); }
 			if (!any && o == SendMessageOptions.RequireReceiver) Debug.LogError($"SendMessage {m} has no receiver!");
 		}
-		public void SendMessage(string m, SendMessageOptions o) => SendMessage(m, null, o);
 		public static GameObject Find(string name) => Engine.Find(name);
 	}
 
@@ -112,19 +101,11 @@ namespace UnityEngine
 		public GameObject gameObject => go;
 		public Transform transform => go?.transform;
 		public override string name { get => go?.name; set => go.name = value; }
-		public string tag { get => go.tag; set => go.tag = value; }
-		public bool CompareTag(string t) => go.tag == t;
 		public T GetComponent<T>() => go.GetComponent<T>();
-		public Component GetComponent(Type t) => go.GetComponent(t);
-		public Component GetComponent(string t) => go.GetComponent(t);
 		public T[] GetComponents<T>() => go.GetComponents<T>();
-		public Component[] GetComponents(Type t) => go.GetComponents(t);
 		public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
-		public Component GetComponentInChildren(Type t, bool includeInactive = false) => go.GetComponentInChildren(t, includeInactive);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
 		public T GetComponentInParent<T>(bool includeInactive = false) => go.GetComponentInParent<T>(includeInactive);
-		public void SendMessage(string m, object arg = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) => go.SendMessage(m, arg, o);
-		public void SendMessage(string m, SendMessageOptions o) => go.SendMessage(m, null, o);
 	}
 
 	public class Behaviour : Component
@@ -146,13 +127,11 @@ namespace UnityEngine
 		public void Reset() { }
 	}
 	public sealed class WaitForSeconds : YieldInstruction { internal float s; public WaitForSeconds(float seconds) { s = seconds; } }
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
 
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator e;
-		internal string method;
 		internal object wait;
 		internal float until;
 		internal int frame;
@@ -161,23 +140,11 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		public static void print(object m) => Debug.Log(m);
 		public void Invoke(string m, float t) => Engine.invokes.Add(new Engine.Inv { b = this, m = m, due = Time.time + t, rate = -1 });
 		public void InvokeRepeating(string m, float t, float rate) => Engine.invokes.Add(new Engine.Inv { b = this, m = m, due = Time.time + t, rate = rate });
 		public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.b == (object)this);
 		public void CancelInvoke(string m) => Engine.invokes.RemoveAll(i => i.b == (object)this && i.m == m);
-		public bool IsInvoking() => Engine.invokes.Any(i => i.b == (object)this);
-		public bool IsInvoking(string m) => Engine.invokes.Any(i => i.b == (object)this && i.m == m);
-		public Coroutine StartCoroutine(IEnumerator e) => Engine.StartCo(this, e, null);
-		public Coroutine StartCoroutine(string m, object arg = null)
-		{
-			var mi = Engine.Method(GetType(), m);
-			if (mi == null) { Debug.LogError($"Coroutine '{m}' couldn't be started!"); return null; }
-			return Engine.StartCo(this, (IEnumerator)mi.Invoke(this, mi.GetParameters().Length == 0 ? null : new[] { arg }), m);
-		}
-		public void StopCoroutine(IEnumerator e) => Engine.coroutines.ForEach(c => { if (c.owner == (object)this && c.e == e) c.done = true; });
-		public void StopCoroutine(Coroutine c) { if (c != null && c.owner == (object)this) c.done = true; }
-		public void StopCoroutine(string m) => Engine.coroutines.ForEach(c => { if (c.owner == (object)this && c.method == m) c.done = true; });
+		public Coroutine StartCoroutine(IEnumerator e) => Engine.StartCo(this, e);
 		public void StopAllCoroutines() => Engine.coroutines.ForEach(c => { if (c.owner == (object)this) c.done = true; });
 	}
 }

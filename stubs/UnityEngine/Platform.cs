@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text.Json;
@@ -42,10 +41,7 @@ namespace UnityEngine
 		}
 		public static string version => App("version");
 		public static string bundleIdentifier => App("bundleIdentifier");
-		public static string productName => "Backgammon";
-		public static bool isEditor => false;
-				public static int targetFrameRate = -1;
-		public static bool runInBackground;
+		public static int targetFrameRate = -1;
 		public static void OpenURL(string url) => Debug.Log("Application.OpenURL " + url);
 		public static void Quit() { Engine.QuitRequested = true; Debug.Log("Application.Quit"); }
 	}
@@ -77,7 +73,6 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float deltaTime => Engine.dt * timeScale;
-		public static float unscaledDeltaTime => Engine.dt;
 		public static float time => Engine.time;
 		public static float realtimeSinceStartup => Engine.utime;
 		public static int frameCount => Engine.frame;
@@ -85,44 +80,32 @@ namespace UnityEngine
 		public static float fixedDeltaTime = 0.02f;
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-	public struct Touch { public Vector2 position, deltaPosition; public TouchPhase phase; }
+	public struct Touch { public Vector2 position, deltaPosition; }
 
 	public static class Input
 	{
 		internal static HashSet<KeyCode> now = new HashSet<KeyCode>(), prev = new HashSet<KeyCode>();
 		internal static float scroll;
 		public static bool GetKeyDown(KeyCode k) => now.Contains(k) && !prev.Contains(k);
-		public static bool GetKey(KeyCode k) => now.Contains(k);
-		public static bool GetKeyUp(KeyCode k) => prev.Contains(k) && !now.Contains(k);
 		public static bool GetMouseButtonDown(int b) => GetKeyDown(KeyCode.Mouse0 + b);
 		public static Vector3 mousePosition => Engine.MousePosition;
-		public static Vector2 mouseScrollDelta => new Vector2(0, scroll);
 		public static float GetAxis(string n) => n == "Mouse ScrollWheel" ? scroll : 0;
-		public static int touchCount => Engine.Touches.Count;
-		public static Touch GetTouch(int i) => Engine.Touches[i];
-		public static Touch[] touches => Engine.Touches.ToArray();
+		public static int touchCount => 0;
+		public static Touch GetTouch(int i) => default;
 		public static bool multiTouchEnabled = true;
 	}
 
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, Delete = 127,
-		UpArrow = 273, DownArrow, RightArrow, LeftArrow, F1 = 282, LeftShift = 304, LeftControl = 306, Menu = 319, Mouse0 = 323, Mouse1, Mouse2
+		None = 0, Escape = 27, Mouse0 = 323, Mouse1, Mouse2
 	}
 
 	public static class Debug
 	{
 		public static void Log(object m) => Engine.Emit(m?.ToString() ?? "Null", null, LogType.Log);
-		public static void Log(object m, Object ctx) => Log(m);
 		public static void LogWarning(object m) => Engine.Emit(m?.ToString() ?? "Null", null, LogType.Warning);
-		public static void LogWarning(object m, Object ctx) => LogWarning(m);
 		public static void LogError(object m) => Engine.Emit(m?.ToString() ?? "Null", null, LogType.Error);
-		public static void LogError(object m, Object ctx) => LogError(m);
 		public static void LogException(Exception e) => Engine.Report(e);
-		public static void LogException(Exception e, Object ctx) => Engine.Report(e);
-		public static void Assert(bool c, object m = null) { if (!c) Engine.Emit("Assertion failed" + (m == null ? "" : ": " + m), null, LogType.Assert); }
 	}
 
 	public static class PlayerPrefs
@@ -142,14 +125,10 @@ namespace UnityEngine
 		static void Put(string k, string v) { D[k] = v; Save(); }
 		static string Get(string k, char t) => D.TryGetValue(k, out var v) && v[0] == t ? v.Substring(2) : null;
 		public static void SetInt(string k, int v) => Put(k, "i:" + v);
-		public static void SetFloat(string k, float v) => Put(k, "f:" + v.ToString("R", System.Globalization.CultureInfo.InvariantCulture));
 		public static void SetString(string k, string v) => Put(k, "s:" + v);
 		public static int GetInt(string k, int def = 0) => Get(k, 'i') is string s ? int.Parse(s) : def;
-		public static float GetFloat(string k, float def = 0) => Get(k, 'f') is string s ? float.Parse(s, System.Globalization.CultureInfo.InvariantCulture) : def;
 		public static string GetString(string k, string def = "") => Get(k, 's') ?? def;
 		public static bool HasKey(string k) => D.ContainsKey(k);
-		public static void DeleteKey(string k) { if (D.Remove(k)) Save(); }
-		public static void DeleteAll() { D.Clear(); Save(); }
 		public static void Save() => System.IO.File.WriteAllText(File(), JsonSerializer.Serialize(D));
 	}
 

@@ -239,7 +239,7 @@ namespace UnityEngine
 
 		static GameObject Copy(GameObject s, Dictionary<object, object> map, List<(Component, Component)> pairs)
 		{
-			var d = new GameObject(s.name, true) { self = s.self, tag = s.tag, layer = s.layer };
+			var d = new GameObject(s.name, true) { self = s.self };
 			map[s] = d;
 			for (int i = 0; i < s.comps.Count; i++)
 			{

@@ -1,10 +1,9 @@
 // Stand-in for Unity's Transform and RectTransform (engine not available here).
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 namespace UnityEngine
 {
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform p;
 		internal List<Transform> kids = new List<Transform>();
@@ -12,7 +11,6 @@ namespace UnityEngine
 		[SerializeField] internal Quaternion lr = Quaternion.identity;
 		public bool hasChanged = true;
 		public Transform parent { get => p; set => SetParent(value); }
-		public Transform root => p == null ? this : p.root;
 		public int childCount => kids.Count;
 		public Transform GetChild(int i) => kids[i];
 		public void SetParent(Transform np, bool worldPositionStays = true)
@@ -37,11 +35,8 @@ namespace UnityEngine
 		public Vector3 localScale { get => ls; set { ls = value; hasChanged = true; } }
 		public Vector3 position { get => p == null ? localPosition : p.TransformPoint(localPosition); set => localPosition = p == null ? value : p.InverseTransformPoint(value); }
 		public Quaternion rotation { get => p == null ? lr : p.rotation * lr; set => localRotation = p == null ? value : Quaternion.Inverse(p.rotation) * value; }
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-		public Vector3 localEulerAngles { get => lr.eulerAngles; set => localRotation = Quaternion.Euler(value); }
+		public Vector3 eulerAngles => rotation.eulerAngles;
 		public Vector3 lossyScale => p == null ? ls : Vector3.Scale(p.lossyScale, ls);
-		public Vector3 up => rotation * Vector3.up;
-		public Vector3 right => rotation * Vector3.right;
 		public Vector3 TransformPoint(Vector3 v) { var r = localPosition + lr * Vector3.Scale(ls, v); return p == null ? r : p.TransformPoint(r); }
 		public Vector3 InverseTransformPoint(Vector3 w)
 		{
@@ -49,7 +44,6 @@ namespace UnityEngine
 			var d = Quaternion.Inverse(lr) * (w - localPosition);
 			return new Vector3(D(d.x, ls.x), D(d.y, ls.y), D(d.z, ls.z));
 		}
-		public int GetSiblingIndex() => p == null ? Engine.roots.IndexOf(go) : p.kids.IndexOf(this);
 		public void SetSiblingIndex(int i)
 		{
 			if (p == null) return;
@@ -57,14 +51,12 @@ namespace UnityEngine
 			p.kids.Insert(Mathf.Clamp(i, 0, p.kids.Count), this);
 		}
 		public void SetAsFirstSibling() => SetSiblingIndex(0);
-		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 		public Transform Find(string path)
 		{
 			var t = this;
 			foreach (var s in path.Split('/')) { t = t.kids.FirstOrDefault(k => k.go.name == s); if (t == null) return null; }
 			return t;
 		}
-		public IEnumerator GetEnumerator() => kids.ToList().GetEnumerator();
 	}
 
 	public sealed class RectTransform : Transform

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Security.Cryptography;
@@ -26,7 +25,6 @@ namespace UnityEngine
 		public float progress { get { return done ? 1 : prog; } }
 		public string error { get { return done ? err : null; } }
 		public byte[] bytes { get { return done ? data ?? new byte[0] : new byte[0]; } }
-		public int bytesDownloaded { get { return bytes.Length; } }
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
 		public override bool keepWaiting { get { return !done; } }
 		public Texture2D texture { get { var t = new Texture2D(2, 2); LoadImageIntoTexture(t); return t; } }
@@ -78,9 +76,7 @@ namespace UnityEngine
 		}
 
 		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url, Caching.PathOf(url, version)); }
-		public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) { return LoadFromCacheOrDownload(url, version); }
 		public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
-		public static string UnEscapeURL(string s) { return WebUtility.UrlDecode(s); }
 		public void LoadImageIntoTexture(Texture2D tex) { if (bytes.Length > 0) tex.LoadImage(bytes); }
 		public void Dispose() { if (!done) cts.Cancel(); }
 	}
@@ -115,21 +111,11 @@ namespace UnityEngine
 				foreach (var e in doc.RootElement.EnumerateArray()) prefabs[e.GetProperty("name").GetString()] = e.GetRawText();
 		}
 
-		public bool Contains(string name) { return prefabs.ContainsKey(name); }
-		public string[] GetAllAssetNames() { return prefabs.Keys.ToArray(); }
-		public Object LoadAsset(string name) { return LoadAsset(name, typeof(GameObject)); }
-		public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name, typeof(T)) as T; }
-		public Object LoadAsset(string name, Type type)
+		public Object LoadAsset(string name)
 		{
 			GameObject go;
 			if (!loaded.TryGetValue(name, out go) && prefabs.ContainsKey(name)) loaded[name] = go = Prefabs.FromJson(prefabs[name]);
-			if (go == null) return null;
-			return type == typeof(GameObject) || type == typeof(Object) ? go : go.GetComponent(type);
-		}
-		public void Unload(bool unloadAllLoadedObjects)
-		{
-			if (unloadAllLoadedObjects) foreach (var go in loaded.Values) DestroyImmediate(go);
-			loaded.Clear();
+			return go == null ? null : go;
 		}
 	}
 }

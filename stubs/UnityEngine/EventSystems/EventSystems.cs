@@ -3,12 +3,7 @@ namespace UnityEngine.EventSystems {
 	public class BaseEventData { }
 
 	public class PointerEventData : BaseEventData {
-		public enum InputButton { Left, Right, Middle }
-		public Vector2 position, delta, pressPosition, scrollDelta;
-		public int pointerId;
-		public InputButton button;
-		public bool dragging;
-		public GameObject pointerPress;
+		public Vector2 position, delta, scrollDelta;
 	}
 
 	public interface IEventSystemHandler { }

@@ -7,7 +7,6 @@ using System.Runtime.ExceptionServices;
 namespace UnityEngine.Events {
 	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 a);
-	public delegate void UnityAction<T0, T1>(T0 a, T1 b);
 
 	[Serializable]
 	public class PersistentCall {
@@ -48,7 +47,6 @@ namespace UnityEngine.Events {
 		public void AddPersistentListener(Object target, string method, string arg) {
 			persistentCalls.Add(new PersistentCall { target = target, methodName = method, argument = arg });
 		}
-		public int GetPersistentEventCount() { return persistentCalls.Count; }
 		protected void Add(Delegate d) { (calls ??= new List<Delegate>()).Add(d); }
 		protected void Remove(Delegate d) { calls?.Remove(d); }
 		public void RemoveAllListeners() { calls?.Clear(); }

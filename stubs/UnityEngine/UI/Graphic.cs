@@ -9,7 +9,6 @@ namespace UnityEngine.UI {
 		public Vector3 position, normal;
 		public Color32 color;
 		public Vector2 uv0;
-		public static UIVertex simpleVert => new UIVertex { color = Color.white, normal = Vector3.forward };
 		public override string ToString() => position + " " + color;
 	}
 
@@ -17,7 +16,6 @@ namespace UnityEngine.UI {
 		List<UIVertex> verts = new List<UIVertex>();
 		List<int> tris = new List<int>();
 		public int currentVertCount => verts.Count;
-		public int currentIndexCount => tris.Count;
 		public void Clear() { verts.Clear(); tris.Clear(); }
 		public void PopulateUIVertex(ref UIVertex v, int i) { v = verts[i]; }
 		public void SetUIVertex(UIVertex v, int i) { verts[i] = v; }

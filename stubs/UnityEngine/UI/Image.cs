@@ -9,8 +9,7 @@ namespace UnityEngine.UI {
 		[SerializeField] float m_FillAmount = 1;
 		[System.NonSerialized] Sprite m_Override;
 		public FillMethod fillMethod = FillMethod.Radial360;
-		public int fillOrigin;
-		public bool fillClockwise = true, preserveAspect, fillCenter = true;
+		public bool preserveAspect;
 
 		public Sprite sprite { get => m_Sprite; set { m_Sprite = value; SetVerticesDirty(); } }
 		public Sprite overrideSprite { get => m_Override != null ? m_Override : m_Sprite; set { m_Override = value; SetVerticesDirty(); } }

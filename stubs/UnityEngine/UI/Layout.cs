@@ -3,8 +3,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI {
 	public class LayoutElement : UIBehaviour {
-		public float minWidth = -1, minHeight = -1, preferredWidth = -1, preferredHeight = -1;
-		public bool ignoreLayout;
+		public float preferredWidth = -1, preferredHeight = -1;
 	}
 
 	public class ContentSizeFitter : UIBehaviour {
@@ -13,7 +12,6 @@ namespace UnityEngine.UI {
 	}
 
 	public class ToggleGroup : UIBehaviour {
-		public bool allowSwitchOff;
 	}
 
 	public abstract class HorizontalOrVerticalLayoutGroup : UIBehaviour {
@@ -29,7 +27,7 @@ namespace UnityEngine.UI {
 			for (int i = 0; i < rt.childCount; i++) {
 				var c = rt.GetChild(i) as RectTransform;
 				var le = c?.GetComponent<LayoutElement>();
-				if (c == null || !c.gameObject.activeSelf || le != null && le.ignoreLayout) continue;
+				if (c == null || !c.gameObject.activeSelf) continue;
 				var s = c.rect.size;
 				float p = le == null ? -1 : a == 0 ? le.preferredWidth : le.preferredHeight;
 				if (p >= 0) s[a] = p;

@@ -4,9 +4,8 @@ using UnityEngine.EventSystems;
 namespace UnityEngine.UI {
 	public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler, IScrollHandler {
 		public RectTransform content, viewport;
-		public bool horizontal = true, vertical = true, inertia = true;
+		public bool horizontal = true, vertical = true;
 		public float scrollSensitivity = 1;
-		public Vector2 velocity;
 
 		RectTransform View => viewport != null ? viewport : content.parent as RectTransform;
 
@@ -47,10 +46,9 @@ namespace UnityEngine.UI {
 			}
 		}
 
-		public void StopMovement() { velocity = Vector2.zero; }
-		public virtual void OnBeginDrag(PointerEventData e) { velocity = Vector2.zero; }
-		public virtual void OnDrag(PointerEventData e) { if (IsActive()) { Move(e.delta); velocity = e.delta / Time.deltaTime; } }
-		public virtual void OnEndDrag(PointerEventData e) { velocity = Vector2.zero; }
+		public virtual void OnBeginDrag(PointerEventData e) { }
+		public virtual void OnDrag(PointerEventData e) { if (IsActive()) Move(e.delta); }
+		public virtual void OnEndDrag(PointerEventData e) { }
 
 		public virtual void OnScroll(PointerEventData e) {
 			if (!IsActive()) return;

@@ -23,13 +23,11 @@ namespace UnityEngine.UI {
 
 	public class InputField : Selectable {
 		[Serializable] public class SubmitEvent : UnityEvent<string> { }
-		[Serializable] public class OnChangeEvent : UnityEvent<string> { }
 		[SerializeField] string m_Text = "";
 		public Text textComponent;
 		public Graphic placeholder;
 		public int characterLimit;
 		public SubmitEvent onEndEdit = new SubmitEvent();
-		public OnChangeEvent onValueChanged = new OnChangeEvent();
 
 		public string text {
 			get => m_Text;
@@ -38,9 +36,7 @@ namespace UnityEngine.UI {
 				if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring(0, characterLimit);
 				if (textComponent != null) textComponent.text = value;
 				if (placeholder != null) placeholder.enabled = value.Length == 0;
-				if (value == m_Text) return;
 				m_Text = value;
-				onValueChanged.Invoke(value);
 			}
 		}
 	}

@@ -6,7 +6,6 @@ namespace UnityEngine.UI {
 	public class Text : Graphic {
 		[SerializeField] protected string m_Text = "";
 		public int fontSize = 14;
-		public bool supportRichText = true;
 
 		public virtual string text { get => m_Text; set { if (m_Text == value) return; m_Text = value ?? ""; SetVerticesDirty(); } }
 
