@@ -57,6 +57,7 @@ public class MainScreenManager : MonoBehaviour
 		menu("language_icon", Lang.Texts.language, () => { GameManager.Instance.switchLanguage(); sideMenuOpened(); myVarsUpdated(); });
 		fbEntry = menu("facebook_icon", Lang.Texts.facebookLogin, GameManager.Instance.loginWithFacebook);
 		sideMenuOpened();
+		sideMenu.show();
 		Chartboost.didCompleteRewardedVideo += videoCompleted;
 		coinShine.shine();
 	}

@@ -110,6 +110,7 @@ public class MainScreenTests
 			Engine.Click("btn_menu");
 			Engine.Run(0.5f);
 			Assert.True(s.isMenuOpen);
+			Assert.Equal(1f, s.GetComponent<CanvasGroup>().alpha);
 			Assert.Equal("back_icon", Spr("btn_menu/Image"));
 			Assert.Equal("Connect with Facebook", g.TextOf("facebook_icon/label"));
 			Engine.Click("SideMenu");

@@ -87,6 +87,7 @@ namespace UnityEngine {
 						case Text t: sb.Append(" \"" + t.text.Replace("\n", "\\n") + "\""); break;
 						case Image i: if (i.overrideSprite != null) sb.Append(" <" + i.overrideSprite.name + ">"); break;
 						case Selectable s: if (!s.interactable) sb.Append(" [off]"); break;
+						case CanvasGroup g: if (g.alpha < 1) sb.Append(" alpha " + g.alpha.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)); break;
 					}
 				}
 				sb.Append('\n');
