@@ -99,6 +99,8 @@ public class GameManager : MonoBehaviour {
 	private IEnumerator showLoadingWithDelay(float delay)
 	{
 		yield return new WaitForSeconds (delay);
+		if (Vars.Instance.isLoggedIn)
+			yield break;
 		if (BoardScreenManager.Instance.isActiveAndEnabled)
 			PopupManager.popup_loading (BoardScreenManager.Instance.gameObject);
 		else

@@ -30,6 +30,7 @@ public class MainScreenManager : MonoBehaviour
 	public SideMenu sideMenu;
 	public bool isTournamentShown;
 	bool updateAsked;
+	bool pagesChanged;
 
 	UnityAction blackListener;
 	Popup_Wheel wheel;
@@ -60,6 +61,13 @@ public class MainScreenManager : MonoBehaviour
 		sideMenu.show();
 		Chartboost.didCompleteRewardedVideo += videoCompleted;
 		coinShine.shine();
+	}
+
+	// Lobby pages built while the board was shown are laid out when the main screen shows again.
+	void OnEnable()
+	{
+		if (pagesChanged)
+			lobbies();
 	}
 
 	void OnDestroy()
@@ -148,7 +156,9 @@ public class MainScreenManager : MonoBehaviour
 				b.onClick.AddListener(() => openLobby(r, n));
 			}
 		}
-		lobbyPages.refresh();
+		pagesChanged = !lobbyPages.isActiveAndEnabled;
+		if (!pagesChanged)
+			lobbyPages.refresh();
 	}
 
 	void openLobby(Room r, int n)

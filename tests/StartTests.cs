@@ -115,6 +115,8 @@ public class StartTests
 			Click(g, "btn_ok");
 			Assert.True(g.LoggedIn());
 			Assert.Equal(2, Count(g, "logged in as"));
+			Engine.Run(1);
+			Assert.Null(F("Popup_Loading(Clone)"));	// the reconnect finished within the loading popup's delay
 
 			g.Server.Command("drop");
 			Assert.True(g.Until(() => !V.isLoggedIn));
@@ -126,6 +128,13 @@ public class StartTests
 			Assert.True(g.Until(() => BoardScreenManager.Instance.isActiveAndEnabled));
 			g.Server.Command("drop");
 			Assert.True(g.Until(() => F("BoardScreen/Popup_NewBlack(Clone)") != null));
+			Click(g, "btn_ok");	// logged in again while the board is shown: the hidden main screen takes the login whole
+			Assert.True(g.Until(() => V.isLoggedIn));
+			Engine.Run(1);
+			Assert.DoesNotContain(g.Log, l => l.Contains("Exception"));
+			Assert.Null(F("Popup_Loading(Clone)"));
+			Click(g, "btn_exit");
+			Assert.Equal(4, F("dots").GetComponentsInChildren<Image>().Count(i => i.sprite != null));
 		}
 	}
 
