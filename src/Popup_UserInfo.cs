@@ -38,7 +38,7 @@ public class Popup_UserInfo : MonoBehaviour
 
         // A fresh unique name per setup gives the picture its own identity for each download.
         user_picture.name = System.Guid.NewGuid().ToString();
-        GameManager.Instance.downloadImage(Utils.profilePictureUrl(member["ut"], member["username"], 180), user_picture, true, true);
+        GameManager.Instance.downloadImage(Utils.profilePictureUrl(member["ut"], member["username"], 180), user_picture, false, false);
 
         GetComponent<Popup>().show();
     }

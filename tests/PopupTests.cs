@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -110,36 +109,20 @@ public class PopupTests
 	}
 
 	[Fact]
-	public void ProfileWithCachedPicture()
+	public void ProfileShowsNameCoinsDiceStatsAndPicture()
 	{
 		using (var g = Login()) {
-			Image pic = null;
-			Func<bool> open = () => {
-				Menu(g, "profile_icon");
-				Assert.True(g.Until(() => On("Popup_UserInfo(Clone)")));
-				pic = Engine.Find("Popup_UserInfo(Clone)").GetComponent<Popup_UserInfo>().user_picture;
-				bool now = pic.sprite != null;
-				Engine.Step(2);
-				return now;
-			};
-			Assert.False(open());
+			Menu(g, "profile_icon");
+			Assert.True(g.Until(() => On("Popup_UserInfo(Clone)")));
+			Image pic = Engine.Find("Popup_UserInfo(Clone)").GetComponent<Popup_UserInfo>().user_picture;
+			Assert.True(g.Until(() => pic.sprite != null));
+			Assert.Equal(2, pic.sprite.texture.width);
 			Assert.Equal("Guest1", g.TextOf("p/lbl_name"));
 			Assert.Equal(DateTime.Today.ToString("dd.MM.yyyy"), g.TextOf("p/lbl_date"));
 			Assert.Equal("11,000", g.TextOf("p/lbl_coins"));
 			Assert.Equal("0%", g.TextOf("p/lbl_winsrate"));
 			Assert.Equal("dice3", Spr("stats/33/a"));
 			Assert.Equal("dice6", Spr("stats/66/b"));
-			Assert.True(g.Until(() => pic.sprite != null));
-			Assert.Equal(2, pic.sprite.texture.width);
-			Assert.Single(Directory.GetFiles(g.Data, "*.png"));
-			// Again: from the memory cache, then (memory emptied) from the file, both at once.
-			Assert.True(Engine.Click("btn_close") && g.Until(() => !On("Popup_UserInfo(Clone)")));
-			Assert.True(open());
-			Assert.Same(V.cachedSprites.Single(), pic.sprite);
-			Assert.True(Engine.Click("btn_close") && g.Until(() => !On("Popup_UserInfo(Clone)")));
-			V.cachedSprites.Clear();
-			Assert.True(open());
-			Assert.Equal(2, pic.sprite.texture.width);
 		}
 	}
 
