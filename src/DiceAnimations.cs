@@ -147,6 +147,8 @@ using UnityEngine.UI;
 		public void playAnimation() {
 			diceA.gameObject.SetActive (true);
 			diceB.gameObject.SetActive (true);
+			// Each roll ends with the dice in their own end markers, not swapped.
+			swapped = false;
 
 			// Both dice jump to start, move to the turn marker in 0.4 s, then ease to end in 0.5
 			// s; only die B's path calls OnAnimationEnd.
@@ -199,11 +201,11 @@ using UnityEngine.UI;
 		}
 
 		/// <summary>
-		/// Both branches move the dice to end markers; the swapped flag picks which die gets which
-		/// marker, and it flips on each call.
+		/// Both branches move the dice to end markers; the swapped flag tells whether each die sits in
+		/// the other's end marker, so the first call after a roll swaps them and the next puts them back.
 		/// </summary>
 		public void swapDices() {
-			if (swapped) {
+			if (!swapped) {
 				diceA.gameObject.rectTransform().DOAnchorPos(findPosition ("end", "b").anchoredPosition, 0.3f, false)
 					.SetEase(Ease.OutSine);
 				diceB.gameObject.rectTransform().DOAnchorPos(findPosition ("end", "a").anchoredPosition, 0.3f, false)
@@ -242,7 +244,8 @@ using UnityEngine.UI;
 		}
 
 		public void playLeft(int z1, int z2) {
-			this.callback = callback;
+			// The left roll stores no callback, so the previous roll's callback is not kept.
+			this.callback = null;
 			dice1Value = z1;
 			dice2Value = z2;
 			side = "left";

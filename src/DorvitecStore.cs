@@ -158,13 +158,14 @@ public class DorvitecStore : MonoBehaviour
 
     private Vars.MyItem getMyItemByID(int id)
     {
-        // Returns an empty MyItem, not null, when the id is absent, so callers read a balance of
-        // 0. myItems must not be null here.
+        // Returns an empty MyItem, not null, when the id is absent or has no units left, so
+        // callers read a balance of 0. With duplicate entries, the first one with units is taken.
         Vars.MyItem item = new Vars.MyItem();
+        if (Vars.Instance.myItems != null)
         for (int i = 0; i < Vars.Instance.myItems.Length; i++)
         {
             Vars.MyItem myItem = Vars.Instance.myItems[i];
-            if (myItem.product_id == id)
+            if (myItem.product_id == id && myItem.balance > 0)
             {
                 item = myItem;
                 break;

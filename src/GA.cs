@@ -22,8 +22,8 @@ public class GA : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		// An instance already in place, possibly a created one, is kept.
-		if(instance == null) {
+		// The scene's holder replaces a bare one that Instance created before this Start.
+		if(instance == null || googleAnalytics != null) {
 			instance = this;
 		}
 	}

@@ -46,10 +46,12 @@ public class PinchZoom : MonoBehaviour {
             float touchDeltaMag = (touchZero.position - touchOne.position).magnitude;
 
             // Find the difference in the distances between each frame.
-            float deltaMagnitudeDiff = prevTouchDeltaMag - touchDeltaMag;
+            float deltaMagnitudeDiff = touchDeltaMag - prevTouchDeltaMag;
             Debug.Log(deltaMagnitudeDiff + " / " + (deltaMagnitudeDiff * orthoZoomSpeed));
-            // Change the scale based on the change in distance between the touches.
-            GetComponent<RectTransform>().localScale = new Vector3(GetComponent<RectTransform>().localScale.x + deltaMagnitudeDiff * orthoZoomSpeed, GetComponent<RectTransform>().localScale.x + deltaMagnitudeDiff * orthoZoomSpeed, 1);
+            // Change the scale in proportion to the change in distance between the touches: spreading
+            // them zooms in, pinching them zooms out, and the scale stays above zero.
+            float scale = GetComponent<RectTransform>().localScale.x * (1 + deltaMagnitudeDiff / Mathf.Max(prevTouchDeltaMag, 1f) * orthoZoomSpeed);
+            GetComponent<RectTransform>().localScale = new Vector3(scale, scale, 1);
         }
     }
 }

@@ -52,9 +52,9 @@ public class Popup_Advert : MonoBehaviour
 
 		RectTransform containerTransform = container.GetComponent<RectTransform> ();
 
-		// Wider images fit 80% of the width, others 80% of the height, keeping the ratio. E.g.
-		// 1000x500 on a 1000-wide canvas becomes 800x400.
-		if (imageWidth > imageHeight) {
+		// Images wider than that area, in proportion, fit 80% of the width, others 80% of the
+		// height, keeping the ratio. E.g. 1000x500 on a 1000-wide canvas becomes 800x400.
+		if (imageWidth / imageHeight > canvasW / canvasH) {
 			imageHeight = canvasW * imageHeight / imageWidth;
 			imageWidth = canvasW;
 		} else {

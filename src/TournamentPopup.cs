@@ -79,17 +79,17 @@ public class PagedScroller : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
     public void refresh()
     {
         count = GetComponentInChildren<HorizontalOrVerticalLayoutGroup>().transform.childCount;
-        // Normalized width of one page: with 5 children one is 0.25, so page 3 sits at 0.5. With a
-        // single child this divides by zero and one becomes infinite.
-        one = 1f / (count - 1);
+        // Normalized width of one page: with 5 children one is 0.25, so page 3 sits at 0.5. A
+        // single page sits at 0, so one is then 1.
+        one = 1f / Mathf.Max(count - 1, 1);
         if (indicatorArea != null)
         {
             pageIndicators = new List<Image>();
             for (int i = 0; i < indicatorArea.transform.childCount; i++)
             {
-                // Old dots are only hidden, not destroyed, so every refresh leaves inactive dots
-                // behind in the indicator area.
+                // Old dots are hidden at once and destroyed at the end of the frame.
                 indicatorArea.transform.GetChild(i).gameObject.SetActive(false);
+                Destroy(indicatorArea.transform.GetChild(i).gameObject);
             }
             for (int i = 0; i < count; i++)
             {
@@ -149,9 +149,8 @@ public class PagedScroller : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
         }
         else
         {
-            // The vertical branch compares against normalizedPosition.x, and only "right" and
-            // "left" can become "release".
-            if (startPosition > scroller.normalizedPosition.x)
+            // Only "right" and "left" can become "release".
+            if (startPosition > scroller.normalizedPosition.y)
             {
                 direction = "up";
             }

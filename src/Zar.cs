@@ -70,9 +70,9 @@ public class Zar : MonoBehaviour
 	public void startDice()
 	{
 		removeZar();
-		// Integer Random.Range excludes the upper bound, so bir and iki are each 1 to 5.
-		int bir = Random.Range(1, 6);
-		int iki = Random.Range(1, 6);
+		// Integer Random.Range excludes the upper bound, so bir and iki are each 1 to 6.
+		int bir = Random.Range(1, 7);
+		int iki = Random.Range(1, 7);
 
 		Utils.Log("ZAR: " + bir + " / " + iki);
 

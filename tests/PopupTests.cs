@@ -140,6 +140,11 @@ public class PopupTests
 			Assert.True(g.Until(() => !On("Popup_Advert(Clone)"), 2));
 			Assert.False(advert("https://ads.example/2.png"));
 			Assert.True(advert("https://ads.example/3.png https://shop.example/offer"));
+			// An image a little wider than tall, with its header, still fits 80% of the canvas both ways.
+			var pop = Engine.Find("Popup_Advert(Clone)").GetComponent<Popup_Advert>();
+			pop.setImage(Sprite.Create(new Texture2D(1000, 915), new Rect(0, 0, 1000, 915), Vector2.zero), null);
+			Vector2 size = pop.container.GetComponent<RectTransform>().sizeDelta;
+			Assert.True(size.x <= 872 && size.y <= 864, size.x + " x " + size.y);
 			Assert.True(Engine.Click("btn_checkitout"));
 			Saw(g, "Application.OpenURL https://shop.example/offer");
 			Assert.True(g.Until(() => !On("Popup_Advert(Clone)"), 2));
