@@ -25,10 +25,11 @@ public class BetViewSlider : MonoBehaviour
     }
 
     /// <summary>
-    /// Each enable restarts on the left page with a fresh 5-second timer; onLeft is not reset here.
+    /// Each enable restarts on the left page with a fresh 5-second timer.
     /// </summary>
     void OnEnable()
     {
+        onLeft = true;
         CancelInvoke("slide");
         Invoke("slide", 5f);
 

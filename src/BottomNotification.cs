@@ -25,7 +25,7 @@ public class BottomNotification : MonoBehaviour
         gameObject.SetActive(true);
         showAnimation();
 
-        // The auto-hide timer is not cancelled when hide is called earlier, so hide can run twice.
+        // hide cancels the auto-hide timer, so an earlier hide does not run twice.
         Invoke("autohide", 5f);
     }
 
@@ -60,6 +60,7 @@ public class BottomNotification : MonoBehaviour
 
     public void hide()
     {
+        CancelInvoke("autohide");
         hideAnimation();
     }
 

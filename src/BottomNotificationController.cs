@@ -92,6 +92,11 @@ public class BottomNotificationController : MonoBehaviour
         {
             activeNotifications = new List<BottomNotification>();
         }
+        // One still showing stays where it is.
+        if (activeNotifications.Contains(go))
+        {
+            return;
+        }
 
         foreach (BottomNotification active in activeNotifications)
         {

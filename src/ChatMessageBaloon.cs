@@ -37,8 +37,8 @@ public class ChatMessageBaloon : MonoBehaviour
         txt.gameObject.SetActive(!string.IsNullOrEmpty(msg));
         image.gameObject.SetActive(spr != null);
         gameObject.SetActive(true);
-        // Each call adds a timer; an earlier one can hide a newer message before its 3 seconds
-        // pass.
+        // The earlier message's timer is cancelled, so each message shows for its 3 seconds.
+        CancelInvoke("hide");
         Invoke("hide", 3f);
     }
 

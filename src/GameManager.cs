@@ -136,14 +136,15 @@ public class GameManager : MonoBehaviour {
 			removeListeners ();
 			try {
 				// A new SmartFox client is built and reconnected with the last cfg, so cfg must
-				// already be set by addSmartFoxListeners. The catch block repeats the same steps
-				// once, and a second failure propagates.
+				// already be set by addSmartFoxListeners. The catch block removes what this added
+				// and repeats the same steps once, and a second failure propagates.
 				sfs = null;
 				setSmartfox ();
 				addSmartFoxListeners ();
 				sfs.Connect (cfg);
 			} catch (Exception ex) {
 				Debug.Log (ex.StackTrace);
+				removeListeners ();
 				sfs = null;
 				setSmartfox ();
 				addSmartFoxListeners ();

@@ -56,8 +56,8 @@ public class LeadersTabButton : MonoBehaviour, IPointerDownHandler, IPointerUpHa
 
 	public void locked(bool b) {
 		isLocked = b;
-		// Unlocking only hides the info icon and clears the flag; sprites and label colour stay
-		// locked until selected() is called.
+		// Unlocking hides the info icon, clears the flag and restores the label colour; the sprites
+		// stay locked until selected() is called.
 		lockedInfoIcon.gameObject.SetActive (isLocked);
 
 		if (isLocked) {
@@ -65,6 +65,8 @@ public class LeadersTabButton : MonoBehaviour, IPointerDownHandler, IPointerUpHa
 			// lockedIcon is set with no null check, unlike the other icon swaps.
 			icon.sprite = lockedIcon;
 			label.color = lockedLabelColor;
+		} else {
+			label.color = normalLabelColor;
 		}
 	}
 	

@@ -66,8 +66,8 @@ public class PlayerTimer : MonoBehaviour {
 		}
 
 		// This runs while paused too, so values from setCurrentTime show at once. current is not
-		// clamped at zero, but Image clamps fillAmount to 0..1.
-		timerCircle.fillAmount = current / total;
+		// clamped at zero, but Image clamps fillAmount to 0..1. With no total yet the ring is empty.
+		timerCircle.fillAmount = total > 0 ? current / total : 0;
 	}
 
 	public void pause(bool p) {

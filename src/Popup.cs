@@ -92,18 +92,9 @@ public class Popup : MonoBehaviour
         }
         catch (Exception)
         {
-            // Reached when the exit animation throws. The object is then destroyed directly,
-            // without onClose or popupClosed.
-            try
-            {
-                Destroy(gameObject);
-                // Destroy takes effect at end of frame, so gameObject is still a usable reference
-                // here.
-                PopupManager.popupRemoved(gameObject);
-            }
-            catch (Exception)
-            {
-            }
+            // Reached when the exit animation throws, e.g. with no PopupAnimation child. The popup
+            // is then removed at once, with onClose and popupClosed as after the animation.
+            removeComplete();
         }
     }
 

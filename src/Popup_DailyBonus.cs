@@ -188,7 +188,7 @@ public class Popup_DailyBonus : MonoBehaviour
 
         
 
-        if (Vars.Instance.totalDailyBonus > 0)
+        if (Vars.Instance.totalDailyBonus > 0 && coinsParticles != null)
         {
             // One particle per thousand coins, so a bonus of 5000 runs 5; below 1000 this passes
             // 0.

@@ -114,7 +114,8 @@ public class Popup_FreeCoins : MonoBehaviour
     }
 
     /// <summary>
-    /// onTick runs at once and then every second until the component is destroyed.
+    /// onTick runs at once and then every second until the countdown ends or the component is
+    /// destroyed.
     /// </summary>
     public void startTimer(TimeSpan timeSpan)
     {
@@ -134,10 +135,11 @@ public class Popup_FreeCoins : MonoBehaviour
         duration = totalDuration.Subtract(TimeSpan.FromSeconds(elaped));
         txt_freecoins.text = string.Format("{0:0}:{1:00}:{2:00}", duration.Hours, duration.Minutes, duration.Seconds);
 
-        // At zero the timer is deleted and the label reverts, though the collect button stays
-        // disabled.
+        // At zero the ticks stop, the timer is deleted and the label reverts, though the collect
+        // button stays disabled.
         if (duration.TotalSeconds <= 0)
         {
+            CancelInvoke("onTick");
             GameManager.Instance.timer.deleteTimer("collectBonus");
             txt_freecoins.text = Utils.toUpperCase(LocalizedString.getText(Lang.Texts.freeCoins));
         }
