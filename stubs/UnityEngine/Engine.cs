@@ -74,6 +74,8 @@ namespace UnityEngine
 				var bs = Behaviours();
 				for (fixedAcc += d; fixedAcc >= Time.fixedDeltaTime - 1e-6f && Time.fixedDeltaTime > 0; fixedAcc -= Time.fixedDeltaTime) Each(bs, "FixedUpdate");
 				Each(bs, "Update");
+				// Tweens step in the Update phase, as DOTween's own component does: before invoked methods and coroutines.
+				Guard(() => FrameUpdate?.Invoke());
 				foreach (var i in invokes.ToArray())
 				{
 					if (time < i.due || !invokes.Contains(i)) continue;
@@ -83,7 +85,6 @@ namespace UnityEngine
 					else Call(i.b, i.m);
 				}
 				CoPass();
-				Guard(() => FrameUpdate?.Invoke());
 				Each(bs, "LateUpdate");
 				Guard(() => FrameEnd?.Invoke());
 				while (doomed.Count > 0) { var l = doomed.ToArray(); doomed.Clear(); foreach (var o in l) Kill(o); }
