@@ -178,9 +178,7 @@ public class GameManager : MonoBehaviour {
 		try {
 			// Lobbies starting with "t_" are ignored. Any other value longer than one character
 			// becomes the redirect target.
-			if (push["lobby"].Value.StartsWith("t_"))
-			{
-			} else {
+			if (!push["lobby"].Value.StartsWith("t_")) {
 				Vars.Instance.redirectFromNotification = false;
 				Vars.Instance.NotificationRedirect = push["lobby"].Value;
 				if (Vars.Instance.NotificationRedirect != null && Vars.Instance.NotificationRedirect.Length > 1)
@@ -204,8 +202,6 @@ public class GameManager : MonoBehaviour {
 			}
 		} catch (Exception ex) {
 		}
-
-		return;
 	}
 
 	public void didReceiveLocalNotification (string message)
@@ -280,8 +276,8 @@ public class GameManager : MonoBehaviour {
 				connectionLostResume();
 			else
 			{
-				SFSObject sfso2 = new SFSObject();
-				Utils.sendExtRequest("getDate",sfso2);
+				SFSObject sfso = new SFSObject();
+				Utils.sendExtRequest("getDate",sfso);
 			}
 				
 			if (Utils.isIos())
@@ -399,8 +395,8 @@ public class GameManager : MonoBehaviour {
 
 
 		// A missing key reads as 0, which means the tutorial has not been shown yet.
-		Vars.Instance.showTutorials = PlayerPrefs.GetInt (Constants.PREFS_TUTORIAL_SHOWED) == 0 ? true : false;
-		Vars.Instance.showTutorials_leaderboard = PlayerPrefs.GetInt (Constants.PREFS_TUTORIAL_LEADERBOARD_SHOWED) == 0 ? true : false;
+		Vars.Instance.showTutorials = PlayerPrefs.GetInt (Constants.PREFS_TUTORIAL_SHOWED) == 0;
+		Vars.Instance.showTutorials_leaderboard = PlayerPrefs.GetInt (Constants.PREFS_TUTORIAL_LEADERBOARD_SHOWED) == 0;
 
 		if (Vars.Instance.showTutorials || Vars.Instance.showTutorials_leaderboard) {
 			Vars.Instance.tutorialsWillShowOnOpen = true;
@@ -442,7 +438,7 @@ public class GameManager : MonoBehaviour {
 			obj.textComponent = t;
 			// This ratio of font size to rect width is what refresh uses to keep text
 			// proportional. A zero width here gives an infinite ratio.
-			obj.fontAspect = (float)t.fontSize / t.rectTransform.rect.width;
+			obj.fontAspect = t.fontSize / t.rectTransform.rect.width;
 			allTextObjects.Add (obj);
 		}
 
@@ -543,8 +539,6 @@ public class GameManager : MonoBehaviour {
 			if (actualSetting.lastUpdate == null || actualSetting.lastUpdate.Length < 3)
 				needUpdate = true;
 			else {
-				DateTime lastUpdate = actualSetting.LastUpdate;
-				DateTime actualDate = System.DateTime.Now;
 				TimeSpan diff = System.DateTime.Now.Subtract (actualSetting.LastUpdate);
 
 				// A negative difference means the device clock went backwards, which also forces a
@@ -602,7 +596,7 @@ public class GameManager : MonoBehaviour {
 		// package triggers the bundle load.
 		if(int.Parse(Vars.Instance.settings.sv) != DorvitecStore.Instance.actualItemPackage.version)
 		{
-			string platform = Utils.isIos () == true ? "ios" : "android";
+			string platform = Utils.isIos () ? "ios" : "android";
 			if (Utils.isEditor ())
 				platform = "android";
 
@@ -625,7 +619,7 @@ public class GameManager : MonoBehaviour {
 
 	IEnumerator loadDorvitecStoreAssetBundle(UnityAction assetsLoaded)
 	{
-		string platform = Utils.isIos () == true ? "ios" : "android";
+		string platform = Utils.isIos () ? "ios" : "android";
 		if (Utils.isEditor ())
 			platform = "android";
 		string url = Vars.Instance.settings.assets_url + platform + "/pashastore.bundle";
@@ -691,12 +685,12 @@ public class GameManager : MonoBehaviour {
 		// The error code is read through string concatenation, so a missing value throws
 		// FormatException.
 		int errorCode = int.Parse(string.Empty + evt.Params["errorCode"]);
-		string errorMessage = string.Empty;
+		string request = string.Empty;
 		// Error code 2 triggers registration. User data is posted to the web API, and
 		// registerReturn reconnects or logs in afterwards.
 		if (errorCode == 2) {
 			if (Vars.Instance.guestClicked) {
-				errorMessage = "<request>" + 
+				request = "<request>" + 
 					"<uid>" + Utils.getDeviceUniqueIdentifier(false) + "</uid>" +
 					"<uid_new>" + Utils.getDeviceUniqueIdentifier(true) + "</uid_new>" +
 					"<pid>" + PARTNER_ID + "</pid>" +
@@ -713,7 +707,7 @@ public class GameManager : MonoBehaviour {
 					"<verified></verified>"+
 					"</request>";
 			} else {
-				errorMessage = "<request>" + 
+				request = "<request>" + 
 					"<uid>" + Utils.getDeviceUniqueIdentifier(false) + "</uid>" +
 					"<uid_new>" + Utils.getDeviceUniqueIdentifier(true) + "</uid_new>" +
 					"<pid>" + PARTNER_ID + "</pid>" +
@@ -733,10 +727,10 @@ public class GameManager : MonoBehaviour {
 
 			// Missing Facebook fields cast to the text "null". Every occurrence of that text is
 			// stripped from the request.
-			errorMessage = errorMessage.Replace ("null", string.Empty);
+			request = request.Replace ("null", string.Empty);
 
 			// The XML is URL-escaped because it travels in the query string.
-			string posteddata = "cmd=checkuser&data=" + WWW.EscapeURL(errorMessage);
+			string posteddata = "cmd=checkuser&data=" + WWW.EscapeURL(request);
 			getUrlXMLContent_async (posteddata, registerReturn);
 		}
 	}
@@ -872,17 +866,17 @@ public class GameManager : MonoBehaviour {
 			sfso.PutBool ("mlb", bonus);
 		}
 
-		string pctype = string.Empty;
+		string userName = string.Empty;
 		if (isGuest)
-			pctype = "guest";
+			userName = "guest";
 		else {
 			// The login name is the Facebook id. It gets a partner prefix unless PARTNER_ID is
 			// "0", so partner 1 with id 123 logs in as "1_123".
-			pctype = (string)facebook_me ["id"].Value;
+			userName = facebook_me ["id"].Value;
 			if (PARTNER_ID != "0")
-				pctype = PARTNER_ID+"_"+pctype;
+				userName = PARTNER_ID+"_"+userName;
 		}
-		sfs.Send (new LoginRequest (pctype, Utils.getVersion (), string.Empty, sfso));
+		sfs.Send (new LoginRequest (userName, Utils.getVersion (), string.Empty, sfso));
 	}
 
 	public void LoginAsGuestClicked()
@@ -896,15 +890,12 @@ public class GameManager : MonoBehaviour {
 	public float getWidthAspect()
 	{
 		// Width scale against a 1090-pixel reference, so a 2180-wide screen gives 2.
-		float a = (float)Screen.width/1090;
-
-		return a;
+		return (float)Screen.width/1090;
 	}
 	public float getHeightAspect()
 	{
 		// Height scale against a 1080-pixel reference.
-		float a = (float)Screen.height/1080;
-		return a;
+		return (float)Screen.height/1080;
 	}
 
 	private void tmr_ServerTime() {
@@ -1293,7 +1284,7 @@ public class GameManager : MonoBehaviour {
 			if (popups != null && popups.Length > 0) {
 				foreach (var p in popups) {
 					GameObject mainObj = p.transform.Find ("popup").gameObject;
-					if (p.isActiveAndEnabled && mainObj != null && !mainObj.gameObject.activeSelf)
+					if (p.isActiveAndEnabled && mainObj != null && !mainObj.activeSelf)
 						p.removeCompleteImmediately ();
 				}
 			}
@@ -1324,7 +1315,6 @@ public class GameManager : MonoBehaviour {
 
 	public void getUrlContent_async(string urlstring, Action<string> callback)
 	{
-		Dictionary<string,string> headers = new Dictionary<string, string>();
 		WWW www = new WWW(urlstring);
 		StartCoroutine(WaitForRequest(www, callback));
 
@@ -1333,7 +1323,6 @@ public class GameManager : MonoBehaviour {
 	public void getUrlXMLContent_async(string urlstring, Action<string> callback)
 	{
 		urlstring = "https://www.game-server.example/api/?"+urlstring;
-		Dictionary<string,string> headers = new Dictionary<string, string>();
 		WWW www = new WWW(urlstring);
 		StartCoroutine(WaitForRequest(www, callback));
 
@@ -1387,9 +1376,9 @@ public class GameManager : MonoBehaviour {
 
 	public void getPlayerPrefs()
 	{
-		Vars.Instance.soundOff = PlayerPrefs.GetInt ("sound") == 1 ? true : false;
-		Vars.Instance.musicOff = PlayerPrefs.GetInt ("music") == 1 ? true : false;
-		Vars.Instance.chatOff = PlayerPrefs.GetInt ("chat") == 1 ? true : false;
+		Vars.Instance.soundOff = PlayerPrefs.GetInt ("sound") == 1;
+		Vars.Instance.musicOff = PlayerPrefs.GetInt ("music") == 1;
+		Vars.Instance.chatOff = PlayerPrefs.GetInt ("chat") == 1;
 	}
 
 	public bool needSelectBoard()
