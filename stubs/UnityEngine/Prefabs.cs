@@ -1,4 +1,4 @@
-// Stand-in for Unity's prefab assets, Resources and Instantiate cloning: prefabs are JSON files (DESIGN.md section 4).
+// Stand-in for Unity's prefab assets, Resources and Instantiate cloning: prefabs are JSON files.
 using System;
 using System.Collections;
 using System.Collections.Generic;
