@@ -23,8 +23,7 @@ public class TicketCell : MonoBehaviour {
     /// </summary>
     void addStartTime() {
         DateTime ticketTime = Utils.DateParse_ServerTime(this.starttime);
-        DateTime localTime = DateTime.Now;
-        TimeSpan difference = ticketTime - localTime;
+        TimeSpan difference = ticketTime - DateTime.Now;
 
         string time = string.Empty;
         if (difference.TotalSeconds < 0) {
