@@ -26,7 +26,7 @@ public class Popup_UserInfo : MonoBehaviour
 			return;
 		}
 
-        lbl_date.text = member["register_date"]; ;
+        lbl_date.text = member["register_date"];
         lbl_name.text = member["name"];
         lbl_losses.text = member["loses"];
         // int.Parse throws when "coins" is missing or not an integer, and then the labels after it

@@ -15,13 +15,13 @@ public class TicketCell : MonoBehaviour {
     public void setStartTime(string starttime) {
         this.starttime = starttime;
 
-        InvokeRepeating("addStartTime", 0f, 1f);
+        InvokeRepeating("showTimeLeft", 0f, 1f);
     }
 
     /// <summary>
     /// Runs every second, showing the time left until the server start time or "Expired".
     /// </summary>
-    void addStartTime() {
+    void showTimeLeft() {
         DateTime ticketTime = Utils.DateParse_ServerTime(this.starttime);
         TimeSpan difference = ticketTime - DateTime.Now;
 
