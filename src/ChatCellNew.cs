@@ -44,12 +44,12 @@ public class ChatCellNew : MonoBehaviour
         {
             txt_message.text = msg;
             txt_message.gameObject.SetActive(true);
-            textContainer.gameObject.SetActive(true);
+            textContainer.SetActive(true);
         }
         else
         {
             txt_message.gameObject.SetActive(false);
-            textContainer.gameObject.SetActive(false);
+            textContainer.SetActive(false);
         }
 
         if (player == Player.OPPONENT)

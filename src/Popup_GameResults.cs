@@ -42,8 +42,8 @@ public class Popup_GameResults : MonoBehaviour
     {
         this.gr = gr;
 
-        backgroundGreen.gameObject.SetActive(gr.isWinner);
-        backgroundRed.gameObject.SetActive(!gr.isWinner);
+        backgroundGreen.SetActive(gr.isWinner);
+        backgroundRed.SetActive(!gr.isWinner);
 
         if (gr.isWinner)
         {

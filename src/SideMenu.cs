@@ -35,7 +35,7 @@ public class SideMenu : MonoBehaviour {
         }
     }
     public SideMenuButton addButton(string iconname, string title, UnityEngine.Events.UnityAction onclick) {
-        SideMenuButton btn = Utils.addGameObject("SideMenuButton", buttonContainer.gameObject).GetComponent<SideMenuButton>();
+        SideMenuButton btn = Utils.addGameObject("SideMenuButton", buttonContainer).GetComponent<SideMenuButton>();
         btn.transform.SetParent(buttonContainer.transform);
         btn.icon.sprite = Utils.loadSprite(iconname);
         btn.label.text = title;
