@@ -30,8 +30,8 @@ public class DorvitecStoreGiftViewer : MonoBehaviour
     public void setButtonState(ButtonState state)
     {
         this.state = state;
-        btn_buy.gameObject.SetActive(state == ButtonState.BUY ? true : false);
-        btn_use.gameObject.SetActive(state == ButtonState.USE ? true : false);
+        btn_buy.gameObject.SetActive(state == ButtonState.BUY);
+        btn_use.gameObject.SetActive(state == ButtonState.USE);
         // Listeners are cleared first so repeated state changes do not stack duplicate handlers.
         btn_buy.onClick.RemoveAllListeners();
         btn_use.onClick.RemoveAllListeners();
