@@ -52,7 +52,6 @@ public class BottomNotification : MonoBehaviour
 
     protected virtual void showAnimation()
     {
-        RectTransform rect = GetComponent<RectTransform>();
         // Slides to y 100; subclasses can override the motion.
         GetComponent<RectTransform>().DOAnchorPosY(100, speed).SetEase(Ease.OutBack).OnComplete(delegate () { onShowComplete(this); });
         BottomNotificationController.Instance.showBack();
