@@ -76,8 +76,8 @@ public class ChatGiftPanel : MonoBehaviour
         emojiScroller.gameObject.SetActive(false);
         pharsesScroller.gameObject.SetActive(false);
 
-        panel_chat.gameObject.SetActive(true);
-        panel_gifts.gameObject.SetActive(false);
+        panel_chat.SetActive(true);
+        panel_gifts.SetActive(false);
 
         btn_chat.image.sprite = spriteSelected;
 
@@ -225,7 +225,6 @@ public class ChatGiftPanel : MonoBehaviour
         }
 
         SFSObject sfso = new SFSObject();
-        sfso = new SFSObject();
         sfso.PutUtfString("c", c);
         sfso.PutInt("pid", obj.item.productID);
         Utils.sendExtRequest("vp", sfso);
@@ -272,8 +271,7 @@ public class ChatGiftPanel : MonoBehaviour
             }
             string newItem = "{\"balance\":" + item.count + ",\"product_id\":" + item.productID + "}";
 
-            Vars.MyItem temp = JsonUtility.FromJson<Vars.MyItem>(newItem);
-            newList.Add(temp);
+            newList.Add(JsonUtility.FromJson<Vars.MyItem>(newItem));
 
             Vars.Instance.myItems = newList.ToArray();
         }
@@ -299,8 +297,8 @@ public class ChatGiftPanel : MonoBehaviour
 
     void chatClicked()
     {
-        panel_gifts.gameObject.SetActive(false);
-        panel_chat.gameObject.SetActive(true);
+        panel_gifts.SetActive(false);
+        panel_chat.SetActive(true);
 
         showChatMessages();
 
@@ -311,8 +309,8 @@ public class ChatGiftPanel : MonoBehaviour
 
     void giftClicked()
     {
-        panel_gifts.gameObject.SetActive(true);
-        panel_chat.gameObject.SetActive(false);
+        panel_gifts.SetActive(true);
+        panel_chat.SetActive(false);
 
         btn_chat.image.sprite = spriteNormal;
 
@@ -325,7 +323,7 @@ public class ChatGiftPanel : MonoBehaviour
     /// </summary>
     void showChatMessages()
     {
-        panel_chatMessages.gameObject.SetActive(true);
+        panel_chatMessages.SetActive(true);
 
         panel_chatMessages.GetComponent<ScrollRect>().verticalNormalizedPosition = 0;
 
