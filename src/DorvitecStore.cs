@@ -252,7 +252,6 @@ public class DorvitecStore : MonoBehaviour
             if (!obj.isFree)
             {
                 SFSObject dt = new SFSObject();
-                dt = new SFSObject();
                 dt.PutUtfString("c", "u");
                 dt.PutInt("pid", obj.productID);
                 Utils.sendExtRequest("vp", dt);
@@ -276,8 +275,7 @@ public class DorvitecStore : MonoBehaviour
                 item.balance -= 1;
             }
         }
-        DorvitecStoreItem spi = actualItemPackage.getItemByID(id);
-        useItemSuccessful(spi);
+        useItemSuccessful(actualItemPackage.getItemByID(id));
     }
 
     /// <summary>
@@ -358,7 +356,6 @@ public class DorvitecStore : MonoBehaviour
         }
         buyUseSuccessListener = new Action<int>(buySuccess); ;
         SFSObject dt = new SFSObject();
-        dt = new SFSObject();
         dt.PutUtfString("c", "b");
         dt.PutInt("pid", obj.productID);
         Utils.sendExtRequest("vp", dt);
