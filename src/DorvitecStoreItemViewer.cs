@@ -52,9 +52,9 @@ public class DorvitecStoreItemViewer : MonoBehaviour
             state = ButtonState.USE;
         }
         this.state = state;
-        btn_buy.gameObject.SetActive(state == ButtonState.BUY ? true : false);
-        btn_use.gameObject.SetActive(state == ButtonState.USE ? true : false);
-        view_inUse.gameObject.SetActive(state == ButtonState.INUSE ? true : false);
+        btn_buy.SetActive(state == ButtonState.BUY);
+        btn_use.SetActive(state == ButtonState.USE);
+        view_inUse.SetActive(state == ButtonState.INUSE);
         button.onClick.RemoveAllListeners();
         if (state == ButtonState.BUY)
         {
