@@ -68,7 +68,7 @@ public class ChatWindow : MonoBehaviour {
 
 		// The prefab name picks the bubble style: "Chat_me" for own messages, "Chat_op" for the
 		// opponent's.
-		GameObject item = Utils.addGameObject (itemStr, scroller.gameObject);
+		GameObject item = Utils.addGameObject (itemStr, scroller);
 		Chat_Cell chat = item.GetComponent<Chat_Cell>();
 
 		chat.setText(msg);

@@ -31,7 +31,7 @@ public class PlayerTimer : MonoBehaviour {
 	/// Refills from the settings value and leaves the timer paused. run() is what unpauses it.
 	/// </summary>
 	public void reset() {
-		total = (float)Vars.Instance.settings.TimerA;
+		total = Vars.Instance.settings.TimerA;
 		current = total;
 		pause (true);
 		setAsGreen ();
