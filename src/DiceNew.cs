@@ -45,8 +45,8 @@ using UnityEngine.UI;
 			}
 		}
 
-		public void changeItem (DiceNew leftItem) {
-			loadedItem = leftItem;
+		public void changeItem (DiceNew item) {
+			loadedItem = item;
 		}
 
 		void FixedUpdate () {
