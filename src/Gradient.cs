@@ -65,14 +65,14 @@ using UnityEngine.UI;
 
 				// Holds the reciprocal of height so each vertex maps to 0..1; text 40 high at y=10
 				// gives 0.5. Zero height gives infinity.
-				float uiElementHeight = 1 / (topY - bottomY);
+				float inverseHeight = 1 / (topY - bottomY);
 
 				var vertex = new UIVertex();
 				for ( int i = 0; i < helper.currentVertCount; ++i )
 				{
 					helper.PopulateUIVertex( ref vertex, i );
 					// Lerp clamps t, so offsets beyond the range simply saturate the colours.
-					vertex.color = Color32.Lerp( EndColor, StartColor, ( vertex.position.y - bottomY ) * uiElementHeight - Offset );
+					vertex.color = Color32.Lerp( EndColor, StartColor, ( vertex.position.y - bottomY ) * inverseHeight - Offset );
 					helper.SetUIVertex( vertex, i );
 				}
 				break;
@@ -97,13 +97,13 @@ using UnityEngine.UI;
 				}
 
 				// Same reciprocal scale as the vertical case, applied to width.
-				float uiElementWidth = 1 / (right - left);
+				float inverseWidth = 1 / (right - left);
 
 				var vertex = new UIVertex();
 				for ( int i = 0; i < helper.currentVertCount; ++i )
 				{
 					helper.PopulateUIVertex( ref vertex, i );
-					vertex.color = Color32.Lerp( EndColor, StartColor, ( vertex.position.x - left ) * uiElementWidth - Offset );
+					vertex.color = Color32.Lerp( EndColor, StartColor, ( vertex.position.x - left ) * inverseWidth - Offset );
 					helper.SetUIVertex( vertex, i );
 				}
 				break;
