@@ -141,7 +141,7 @@ public class ChatGiftPanel : MonoBehaviour
         {
             GameObject go = new GameObject(emo.name);
             go.transform.SetParent(emojiScroller.content);
-            Image img = go.AddComponent<Image>(); ;
+            Image img = go.AddComponent<Image>();
             img.sprite = emo;
             img.SetNativeSize();
             img.transform.localScale = Vector2.one;

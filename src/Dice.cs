@@ -71,19 +71,19 @@ public class Dice : MonoBehaviour
 	}
 	public void swapReverse_start()
 	{
-		animator.Play("swapReverse_start", -1, -0f);
+		animator.Play("swapReverse_start", -1, 0f);
 	}
 	public void swap_start()
 	{
-		animator.Play("swap_start", -1, -0f);
+		animator.Play("swap_start", -1, 0f);
 	}
 	public void swapReverse()
 	{
-		animator.Play("swapReverse", -1, -0f);
+		animator.Play("swapReverse", -1, 0f);
 	}
 	public void swap()
 	{
-		animator.Play("swap", -1, -0f);
+		animator.Play("swap", -1, 0f);
 	}
 	/// <summary>
 	/// Stores the value for a later showNumber.
@@ -91,12 +91,12 @@ public class Dice : MonoBehaviour
 	public void roll(int z)
 	{
 		number = z;
-		animator.Play("roll", -1, -0f);
+		animator.Play("roll", -1, 0f);
 	}
 	public void rollStart(int z)
 	{
 		number = z;
-		animator.Play("roll_start", -1, -0f);
+		animator.Play("roll_start", -1, 0f);
 	}
 	/// <summary>
 	/// Plays the Animator state named by the digit (4 plays "4"), then resets number, so a second

@@ -446,7 +446,6 @@ public class DiceManager : MonoBehaviour
 			string value = GameManager.Instance.sfs.LastJoinedRoom.GetVariable("d").GetStringValue();
 			Vars.Instance.dice1 = int.Parse(value.Substring(0, 1));
 			Vars.Instance.dice2 = int.Parse(value.Substring(1, 1));
-		} else {
 		}
 	}
 

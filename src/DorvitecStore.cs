@@ -229,7 +229,7 @@ public class DorvitecStore : MonoBehaviour
     public void useItem(DorvitecStoreItem obj, bool ingame, bool silent = true)
     {
         this.silent = silent;
-        buyUseSuccessListener = new Action<int>(useSuccess); ;
+        buyUseSuccessListener = new Action<int>(useSuccess);
         inGame = ingame;
         if (!inGame)//çarşı
         {
@@ -354,7 +354,7 @@ public class DorvitecStore : MonoBehaviour
             PopupManager.popup_notEnoughCoins(LocalizedString.getText(Texts.youDontHaveCoins), new UnityAction(MainScreenManager.Instance.buyNowClicked), null, MainScreenManager.Instance.gameObject);
             return;
         }
-        buyUseSuccessListener = new Action<int>(buySuccess); ;
+        buyUseSuccessListener = new Action<int>(buySuccess);
         SFSObject dt = new SFSObject();
         dt.PutUtfString("c", "b");
         dt.PutInt("pid", obj.productID);

@@ -54,7 +54,7 @@ public class Popup_FreeCoins : MonoBehaviour
         if (MainScreenManager.Instance.btn_collectNow.isCountdown)
         {
             // The countdown shows instead of the label until the collect timer runs out.
-            startTimer(TimeSpan.FromSeconds(Vars.Instance.collectBonusSeconds)); ;
+            startTimer(TimeSpan.FromSeconds(Vars.Instance.collectBonusSeconds));
             disableButton(btn_collect);
         }
         else
