@@ -180,7 +180,6 @@ public class PagedScroller : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
     public void OnEndDrag(PointerEventData eventData)
     {
         float a = 0;
-        float b = 0;
 
         if (scroller.horizontal)
         {
@@ -190,11 +189,6 @@ public class PagedScroller : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
         {
             a = scroller.normalizedPosition.y;
         }
-
-        // a rounded to the nearest page multiple: with one = 0.25 and a = 0.6, b = 0.5 and page =
-        // 2. This local page is not used further; the step comes from direction alone.
-        b = ((float)Math.Round(a / one)) * one;
-        int page = (int)Mathf.Round(b / one);
 
         if (scroller.horizontal)
         {
