@@ -141,7 +141,7 @@ public class Popup_Wheel : MonoBehaviour
 			g.transform.localScale = new Vector2(1,1);
 			bim.type = Image.Type.Filled;
 			bim.fillMethod = Image.FillMethod.Radial360;
-			bim.fillAmount = 1f/(float)max;
+			bim.fillAmount = 1f/max;
 			g.transform.rotation = Quaternion.Euler(new Vector3(0,0,degree*i));
 			Color clr = g.GetComponent<Image>().color;
 			clr.a = 0f;
@@ -149,10 +149,10 @@ public class Popup_Wheel : MonoBehaviour
 			
 		}
 		for (int i = 0; i < max; i++) {
-			float rot = 360f/(float)max;
+			float rot = 360f/max;
 			float wheelrot = rot/2f;
 			// Labels are shifted back half a sector so each one sits centred in its slice.
-			GameObject tx = Instantiate(wheelText, new Vector3(0,0,0), Quaternion.Euler(new Vector3(0,0,(rot*i)-wheelrot))) as GameObject;
+			GameObject tx = Instantiate(wheelText, new Vector3(0,0,0), Quaternion.Euler(new Vector3(0,0,(rot*i)-wheelrot)));
 			tx.transform.SetParent(circleBase.transform);
 			tx.GetComponent<RectTransform>().sizeDelta = circleBase.GetComponent<RectTransform>().sizeDelta;
 			tx.transform.localPosition = new Vector2(0,0);
@@ -211,10 +211,10 @@ public class Popup_Wheel : MonoBehaviour
 
 			// Example with degree 36 and i = 3: 108 - 18 + 180 = 270°, and two extra turns give
 			// -990° over 6 s.
-			float ted = (degree*(float)(prizes.Length-selected))-(degree/2f)+180;
-			float tteed = ted/360f;
-			float tted = (tteed+2f)*360f;
-			circleBase.transform.DORotate(new Vector3(0, 0, -tted), 6f, RotateMode.FastBeyond360).SetEase(Ease.OutQuint).OnComplete(completed);
+			float angle = (degree*(prizes.Length-selected))-(degree/2f)+180;
+			float turns = angle/360f;
+			float totalAngle = (turns+2f)*360f;
+			circleBase.transform.DORotate(new Vector3(0, 0, -totalAngle), 6f, RotateMode.FastBeyond360).SetEase(Ease.OutQuint).OnComplete(completed);
 			Invoke("rotateArrow", arrowInterval);
 		}
 
