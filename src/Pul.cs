@@ -143,10 +143,9 @@ public class Pul : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandl
         if (!canInteract())
             return;
         
-        // Scales the pointer position by the piece/pointer ratio from drag start; only dX is used,
-        // to pick the half of the board.
+        // Scales the pointer x by the piece/pointer ratio from drag start, to pick the half of the
+        // board.
         float dX = (eventData.position.x * oldPosition.x / startPosition.x);
-        float dY = (eventData.position.y * oldPosition.y / startPosition.y);
 
         transform.position = eventData.position;
 
