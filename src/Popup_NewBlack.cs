@@ -102,7 +102,7 @@ public class Popup_NewBlack : Popup
 
     public void showFacebookButton(UnityAction onClick)
     {
-        buttonPrefab.gameObject.SetActive(false);
+        buttonPrefab.SetActive(false);
         btn_facebook.gameObject.SetActive(true);
         btn_facebook.onClick.AddListener(onClick);
     }
@@ -126,7 +126,7 @@ public class Popup_NewBlack : Popup
         buttonPrefab.SetActive(false);
     }
 
-    public void addButton(Sprite connect, UnityAction listener)
+    public void addButton(Sprite sprite, UnityAction listener)
     {
         GameObject obj = Instantiate(buttonPrefab, buttonArea.transform);
         Button btn = obj.GetComponent<Button>();
@@ -137,7 +137,7 @@ public class Popup_NewBlack : Popup
 
         Image iconImg = btn.GetComponentsInChildren<Image>()[1];
 
-        iconImg.sprite = connect;
+        iconImg.sprite = sprite;
         iconImg.preserveAspect = true;
 
         btn.transform.localScale = Vector3.one;
@@ -164,7 +164,7 @@ public class Popup_NewBlack : Popup
     public T setContent<T>(string objName, bool removeButtons) where T : Component
     {
         txt_message.gameObject.SetActive(false);
-        buttonArea.gameObject.SetActive(!removeButtons);
+        buttonArea.SetActive(!removeButtons);
 
         T prefab = (T)Resources.Load("Popups/" + objName, typeof(T));
         buttonArea.SetActive(!removeButtons);
