@@ -49,8 +49,8 @@ public class AndroidManager : MonoBehaviour {
 		currentActivity.Call ("getUniqueID");
 	}
 
-	public void uniqueIDreceived(string ui){
-		Vars.Instance.androidUniqueID = ui;
+	public void uniqueIDreceived(string uniqueID){
+		Vars.Instance.androidUniqueID = uniqueID;
 	}
 
 	public void showRateUsDialog (string title, string message, string rate, string later, string cancel){
