@@ -76,7 +76,7 @@ public class Popup_NewBlack : Popup
     /// <summary>
     /// Hides the base close; closeListener is never assigned here, so only the pop close runs.
     /// </summary>
-    new public void close()
+    public void close()
     {
         if (closeListener != null)
             closeListener();

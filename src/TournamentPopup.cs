@@ -98,7 +98,7 @@ public class PagedScroller : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
                 LayoutElement layout = indicator.AddComponent<LayoutElement>();
                 layout.preferredWidth = 50f*GameManager.Instance.getWidthAspect();
                 layout.preferredHeight =50f*GameManager.Instance.getWidthAspect();
-                indicatorImage.sprite = indicatorNormal; ;
+                indicatorImage.sprite = indicatorNormal;
                 indicator.GetComponent<RectTransform>().SetParent(indicatorArea.transform);
                 indicator.SetActive(true);
                 pageIndicators.Add(indicatorImage);
