@@ -51,7 +51,6 @@ namespace UnityEngine
 		}
 		internal void Attach(Component c) { c.go = this; comps.Add(c); }
 		public Transform transform => (Transform)comps[0];
-		public GameObject gameObject => this;
 		public bool activeSelf => self;
 		public bool activeInHierarchy => self && !destroyed && (transform.p is null ? !asset : transform.p.go.activeInHierarchy);
 		// As Unity's component queries see a prefab asset: active by its own flags, though it is in no scene.
